@@ -1,0 +1,6 @@
+using UnityEngine;
+
+namespace AI {
+    public abstract class MoveTargetProvider : MonoBehaviour {
+    }
+}

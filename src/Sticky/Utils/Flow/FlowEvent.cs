@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Sticky.Utils.Flow
+{
+    public abstract class FlowEvent
+    {
+        protected FlowEvent() {}
+    }
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+using Sticky.Utils;
+
+namespace Sticky.Utils.RoadGenerator
+{
+	public class RoadFoliage : MonoBehaviour {
+		public GameObject foliage;
+	}
+}

@@ -1,0 +1,11 @@
+using Sticky.Utils.Nodes;
+using AI;
+
+namespace Uncle
+{
+	[Classification("AI")]
+	public class CoverState : State
+	{
+		
+	}
+}

@@ -1,0 +1,21 @@
+using Sticky.Utils;
+using Sticky.Utils.Multiplayer.Flow;
+using Sticky.Utils.Services;
+
+namespace Uncle
+{
+    public class MultiplayerGameServiceFactory : IServiceFactory<MultiplayerGameService>
+    {
+
+        public MultiplayerGameService Construct(IServiceLocator serviceLocator)
+        {
+            var gameService = serviceLocator.Get<GameService>();
+            var matchService = serviceLocator.Get<MultiplayerMatchService>();
+            var spawnPoingService = serviceLocator.Get<MultiplayerSpawnPointService>();
+
+            var carService = serviceLocator.Get<MultiplayerCarManager>();
+
+            return new MultiplayerGameService(gameService, matchService, spawnPoingService, carService);
+        }
+    }
+}

@@ -1,0 +1,16 @@
+using Sticky.Utils.Services;
+using Sticky.Utils.Services.Internal;
+
+namespace Uncle
+{
+	public class MultiplayerMatchServiceFactory : IServiceFactory<MultiplayerMatchService>
+	{
+		public MultiplayerMatchService Construct (IServiceLocator serviceLocator)
+		{
+			MultiplayerConnectionService connectionService = serviceLocator.Get<MultiplayerConnectionService>();
+			PhotonCallbackService callbackService = serviceLocator.Get<PhotonCallbackService>();
+
+			return new MultiplayerMatchService(connectionService, callbackService);
+		}
+	}
+}

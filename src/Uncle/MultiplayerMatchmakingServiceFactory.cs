@@ -1,0 +1,20 @@
+using Sticky.Utils;
+using Sticky.Utils.Services;
+using Sticky.Utils.Services.Internal;
+
+namespace Uncle
+{
+	public class MultiplayerMatchmakingServiceFactory : IServiceFactory<MultiplayerMatchmakingService>
+	{
+		public MultiplayerMatchmakingService Construct (IServiceLocator serviceLocator)
+		{
+			MultiplayerConnectionService connectionService = serviceLocator.Get<MultiplayerConnectionService>();
+			MultiplayerReceptionService receptionService = serviceLocator.Get<MultiplayerReceptionService>();
+			PhotonCallbackService callbackService = serviceLocator.Get<PhotonCallbackService>();
+			MultiplayerMatchService matchService = serviceLocator.Get<MultiplayerMatchService>();
+			CoroutineService coroutineService = serviceLocator.Get<CoroutineService>();
+
+			return new MultiplayerMatchmakingService(connectionService, receptionService, callbackService, matchService, coroutineService);
+		}
+	}
+}

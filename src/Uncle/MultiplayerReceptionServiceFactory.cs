@@ -1,0 +1,16 @@
+using Sticky.Utils.Services;
+using UnityEngine;
+
+namespace Uncle {
+	
+	public class MultiplayerReceptionServiceFactory : IServiceFactory<MultiplayerReceptionService> {
+		
+		public MultiplayerReceptionService Construct(IServiceLocator serviceLocator) {
+			var connectionService = serviceLocator.Get<MultiplayerConnectionService>();
+			var callbackService = serviceLocator.Get<PhotonCallbackService>();
+			return new MultiplayerReceptionService(connectionService, callbackService);
+		}
+
+	}
+
+}

@@ -1,0 +1,33 @@
+using UnityEngine;
+using Sticky.Utils;
+using Sticky.Utils.Services;
+
+namespace Uncle
+{
+    public class UnlockablePackage : UnlockableAsset
+    {
+        [SerializeField]
+        private UnlockableAsset[] packageContents;
+        
+        public override void Unlock()
+        {
+            foreach (IUnlockable packageElement in packageContents)
+            {
+                if (!packageElement.IsUnlocked)
+                {
+                    packageElement.Unlock();
+                }
+            }
+            base.Unlock();
+        }
+
+        public override void Lock()
+        {
+            foreach (IUnlockable packageElement in packageContents)
+            {
+                packageElement.Lock();
+            }
+            base.Lock();
+        }
+    }
+}
