@@ -1,7 +1,6 @@
 namespace Sticky.Utils
 {
     using System;
-    using JSON;
 
     [Serializable]
     public class ConfigurationCollection

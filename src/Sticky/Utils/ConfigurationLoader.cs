@@ -4,7 +4,6 @@ namespace Sticky.Utils
     using System.IO;
     using System.Collections.Generic;
     using System.Collections;
-    using JSON;
     using UnityEngine;
     using Sticky.Utils.Services;
 

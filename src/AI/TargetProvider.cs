@@ -1,0 +1,7 @@
+using UnityEngine;
+
+namespace AI {
+    public abstract class TargetProvider : MoveTargetProvider {
+        public abstract Vector3? Target { get; }
+    }
+}

@@ -1,0 +1,8 @@
+public interface IInteractive
+{
+    bool IsInteractive { get; }
+
+    void EnableInteraction();
+
+    void DisableInteraction();
+}

@@ -1,0 +1,7 @@
+namespace Sticky.Utils.Flow
+{
+    public interface ILayerStackInteractor
+    {
+        void RegisterFlowLayerStack(FlowLayerStack flowLayerStack);
+    }
+}

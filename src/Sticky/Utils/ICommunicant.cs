@@ -1,0 +1,7 @@
+namespace Sticky.Utils
+{
+    public interface ICommunicant
+    {
+        void RegisterCommunicationChannel(IEventDispatcher communicationChannel);
+    }
+}

@@ -1,0 +1,6 @@
+namespace Sticky.Utils
+{
+    public interface IGlobalEvent
+    {
+    }
+}

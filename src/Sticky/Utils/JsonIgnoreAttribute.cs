@@ -1,0 +1,9 @@
+using System;
+
+namespace Sticky.Utils
+{
+    [AttributeUsage(AttributeTargets.Field)]
+    public class JsonIgnoreAttribute : Attribute
+    {
+    }
+}

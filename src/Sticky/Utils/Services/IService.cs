@@ -1,0 +1,6 @@
+namespace Sticky.Utils.Services
+{
+    public interface IService
+    {
+    }
+}

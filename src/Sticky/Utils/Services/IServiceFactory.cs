@@ -1,0 +1,7 @@
+namespace Sticky.Utils.Services
+{
+    public interface IServiceFactory<T>
+    {
+        T Construct(IServiceLocator serviceLocator);
+    }
+}

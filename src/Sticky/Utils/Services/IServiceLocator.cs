@@ -1,0 +1,7 @@
+namespace Sticky.Utils.Services
+{
+    public interface IServiceLocator
+    {
+        T Get<T>();
+    }
+}
