@@ -45,7 +45,7 @@ namespace Sticky.Utils
             if (this.runner == null)
             {
                 var runnerObject = new GameObject("CoroutineService");
-                Object.DontDestroyOnLoad(runnerObject);
+                UnityEngine.Object.DontDestroyOnLoad(runnerObject);
                 this.runner = runnerObject.AddComponent<Coroutines>();
             }
 

@@ -1,0 +1,6 @@
+namespace Sticky.Utils.RoadGenerator {
+	public enum MeshType {
+		mesh,
+		collider
+	}
+}

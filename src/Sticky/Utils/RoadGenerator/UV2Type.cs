@@ -1,0 +1,6 @@
+namespace Sticky.Utils.RoadGenerator {
+	public enum UV2Type {
+		none,
+		classic
+	}
+}
