@@ -40,6 +40,7 @@ namespace Uncle {
             if( ClaimedCoverPoint != null ) {
                 ClaimedCoverPoint.ReleaseCoverPoint();
                 ClaimedCoverPoint = null;
+                timeAtCoverPoint = null;
             }
         }
 

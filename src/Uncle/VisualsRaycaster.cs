@@ -114,11 +114,11 @@ namespace Uncle {
                     continue;
                 }
                 visiblesPoints.Add(point);
-                averageSquareDistance += Vector2.SqrMagnitude(target - start);
+                averageSquareDistance += Vector3.SqrMagnitude(target - start);
             }
 
             // Create sight details
-            averageSquareDistance /= detectable.VisiblePoints;
+            averageSquareDistance /= visiblesPoints.Count;
             SightDetails sightDetails = new SightDetails(detectable, visiblesPoints, Time.time, averageSquareDistance, layerMask);
 
             return sightDetails;

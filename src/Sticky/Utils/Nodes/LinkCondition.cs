@@ -5,6 +5,7 @@ namespace Sticky.Utils.Nodes
     /// <summary>
     /// A condition on a link between two nodes: the link is taken once all its conditions are valid.
     /// </summary>
+    [System.Serializable]
     public abstract class LinkCondition
     {
         [SerializeField]

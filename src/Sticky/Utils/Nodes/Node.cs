@@ -3,6 +3,7 @@ namespace Sticky.Utils.Nodes
     /// <summary>
     /// A state of a node graph. The machine starts it once, then activates, updates and deactivates it.
     /// </summary>
+    [System.Serializable]
     public abstract class Node
     {
         protected Node()
