@@ -45,7 +45,7 @@ namespace Uncle
             {
                 LockGates();
             }
-            else if (mode == GameService.Mode.Story)
+            else if (mode == GameService.Mode.SinglePlayer)
             {
                 OpenGatesIfUnlocked();
             }

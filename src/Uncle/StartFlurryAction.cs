@@ -23,6 +23,7 @@ namespace Uncle
             ServiceLocator.Instance.Get<FlurryAnalyticsService>();
             ServiceLocator.Instance.Get<FlurryFlowStateTrackerService>();
             ServiceLocator.Instance.Get<ButtonAnalyticsService>();
+            ServiceLocator.Instance.Get<FlurryGameService>();
 
             string userId = PlayerPrefs.GetString(PLAYER_PREFS_KEY);
             ServiceLocator.Instance.Get<FlurryAnalyticsService>().SetUserId(userId);

@@ -52,7 +52,7 @@ namespace Uncle
                     doors[i].SetActive(true);
                 }
 
-                GlobalEvents.Invoke<FoundLockedItemEvent>(new FoundLockedItemEvent(unlockableAsset.Identifier));
+                GlobalEvents.Invoke<FoundUnlockItemEvent>(new FoundUnlockItemEvent(unlockableAsset.Identifier));
                 enabled = false;
             }
             else if (EntityUtils.IsPlayer(other) && !ServiceLocator.Instance.Get<PlayerDataService>().SelectedCharacterData.GameUnlocks.HasKey(unlockableAsset.Identifier) && AreDoorsLocked())

@@ -1,0 +1,8 @@
+namespace Uncle
+{
+    public enum CharacterID
+    {
+        Solo,
+        Kuryakin
+    }
+}

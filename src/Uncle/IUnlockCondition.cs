@@ -1,0 +1,11 @@
+using System;
+
+namespace Uncle
+{
+    public interface IUnlockCondition
+    {
+        event Action<IUnlockCondition> ConditionIsMet;
+
+        bool ConditionHasBeenMet();
+    }
+}

@@ -1,0 +1,9 @@
+namespace Uncle
+{
+    public enum PlayerDataUpgradeType
+    {
+        Health,
+        Stealth,
+        Strength
+    }
+}
