@@ -1,3 +1,5 @@
+using Sticky.Utils;
+
 namespace Uncle {
     /// <summary>
     /// Weighs how well an AI hears a sound, from 0 (not at all) to 1 (fully).

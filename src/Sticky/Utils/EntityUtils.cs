@@ -13,7 +13,7 @@ namespace Sticky.Utils
             return Entity.AllEntities.FirstOrDefault(IsPlayer);
         }
 
-        public static bool IsPlayer(Entity entity)
+        public static bool IsPlayer(this Entity entity)
         {
             return entity != null && entity.HasTag(PLAYER_TAG);
         }

@@ -4,7 +4,7 @@ namespace Sticky.Utils
 {
     public static class GlobalEvents
     {
-        private static readonly EventDispatcher dispatcher = new EventDispatcher();
+        private static EventDispatcher dispatcher = new EventDispatcher();
 
         public static void Subscribe<T>(Action<T> handler)
         {

@@ -12,6 +12,11 @@ namespace Sticky.Utils
             this.path = path;
         }
 
+        public bool IsReady
+        {
+            get { return this.Value != null; }
+        }
+
         public T Value
         {
             get

@@ -1,0 +1,9 @@
+namespace UserData {
+	/// <summary>
+	/// The service a user signed in with.
+	/// </summary>
+	public enum SocialPlatformId {
+		email,
+		facebook
+	}
+}
