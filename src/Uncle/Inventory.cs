@@ -18,7 +18,7 @@ namespace Uncle
 		{
 			var serviceLocator = ServiceLocator.Instance;
 			var gameService = serviceLocator.Get<GameService>();
-			if (gameService.CurrentMode == GameMode.Chemical)
+			if (gameService.CurrentMode == GameService.Mode.SinglePlayer)
 			{
 				foreach (var container in ammunition)
 				{

@@ -12,11 +12,11 @@ using System.Collections.Generic;
 using AI;
 using UnityEngine;
 using Sticky.Utils;
-using Localization = Sticky.Utils.Localization.LocalizedStringItem;
 using Bool = Sticky.Utils.Localization.Bool;
 
 namespace Uncle
 {
+    using Localization = Sticky.Utils.Localization.LocalizedStringItem;
     public class PassTargetDestination : IObjectConfiguration
     {
         private const float DISTANCE_TRESHOLD = 0.5f;

@@ -1,0 +1,7 @@
+namespace Options
+{
+	public class InvertCamera
+	{
+		public bool Value { get; set; }
+	}
+}

@@ -1,0 +1,11 @@
+namespace Uncle
+{
+	public enum AmmoType
+	{
+		None,
+		PistolAmmo,
+		MachineGunAmmo,
+		SniperAmmo,
+		Explosives
+	}
+}

@@ -1,0 +1,10 @@
+namespace Uncle
+{
+	public enum DamageType
+	{
+		Projectile,
+		Impact,
+		Explosion,
+		Detonation
+	}
+}

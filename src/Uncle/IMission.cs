@@ -1,0 +1,9 @@
+namespace Uncle
+{
+	public interface IMission
+	{
+		MissionData MissionData { get; }
+
+		MissionStage CurrentStage { get; }
+	}
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace Uncle
+{
+	public interface INotification
+	{
+		GameObject Handle { get; }
+
+		void Open();
+	}
+}

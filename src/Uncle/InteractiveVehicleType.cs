@@ -1,0 +1,9 @@
+namespace Uncle
+{
+	public enum InteractiveVehicleType
+	{
+		Normal,
+		RockCrawler,
+		Truck
+	}
+}

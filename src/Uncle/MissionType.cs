@@ -1,0 +1,12 @@
+namespace Uncle
+{
+	public enum MissionType
+	{
+		Elimination,
+		Delivery,
+		Prevention,
+		LastManStanding,
+		Intro,
+		Tutorial
+	}
+}

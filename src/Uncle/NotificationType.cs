@@ -1,0 +1,8 @@
+namespace Uncle
+{
+	public enum NotificationType
+	{
+		Normal,
+		WeaponPickup
+	}
+}

@@ -1,0 +1,8 @@
+namespace Uncle
+{
+	public enum SpawnCondition
+	{
+		Always,
+		OutOfView
+	}
+}

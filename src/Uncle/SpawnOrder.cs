@@ -1,0 +1,8 @@
+namespace Uncle
+{
+	public enum SpawnOrder
+	{
+		Random,
+		Sequential
+	}
+}

@@ -1,0 +1,8 @@
+namespace Uncle
+{
+	public enum WeaponSet
+	{
+		Solo,
+		Kuryakin
+	}
+}

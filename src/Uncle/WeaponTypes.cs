@@ -1,0 +1,7 @@
+namespace Uncle
+{
+	public static class WeaponTypes
+	{
+		public const int EXPLOSIVES = 4;
+	}
+}
