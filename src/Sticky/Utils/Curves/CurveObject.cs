@@ -109,19 +109,19 @@ namespace Sticky.Utils.Curves
         }
 
         /// <summary>
-        /// Inverts every point and reverses the order so the path runs backwards; the cached chain
-        /// is kept until dirty is set.
+        /// Inverts every point and reverses the order so the path runs backwards.
         /// </summary>
         public void Invert()
         {
             foreach (var p in points)
                 p.Invert();
             points.Reverse();
+            dirty = true;
         }
 
         /// <summary>
         /// Moves every point by minus their average position, so points at (0,0,0) and (4,0,2) both
-        /// shift by (-2,0,-1); the cached chain is left in place.
+        /// shift by (-2,0,-1).
         /// </summary>
         public void Center()
         {
@@ -136,6 +136,7 @@ namespace Sticky.Utils.Curves
             {
                 p.position += adjust;
             }
+            dirty = true;
         }
 
         /// <summary>
@@ -280,9 +281,25 @@ namespace Sticky.Utils.Curves
             return trans.position + trans.TransformDirection(p);
         }
 
+        /// <summary>
+        /// A new CurveObject at the same place whose inverted points run the other way; with circle
+        /// it still starts at the first point.
+        /// </summary>
         public ICurve Flipped()
         {
-            throw new NotImplementedException();
+            CurveObject flipped = new GameObject(name).AddComponent<CurveObject>();
+            flipped.transform.position = trans.position;
+            flipped.transform.rotation = trans.rotation;
+            flipped.circle = circle;
+            foreach (var p in points)
+            {
+                var copy = new CurveControlPoint(p.position, p.tangentDirection);
+                copy.ctrlIn = p.ctrlIn;
+                copy.ctrlOut = p.ctrlOut;
+                copy.Invert();
+                flipped.points.Insert(circle && flipped.points.Count > 0 ? 1 : 0, copy);
+            }
+            return flipped;
         }
 
 
