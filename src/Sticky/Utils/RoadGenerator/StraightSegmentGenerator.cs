@@ -20,8 +20,8 @@ namespace Sticky.Utils.RoadGenerator {
 			
 			// a1 and b1 are the final points.
 			Vector3 multiple = (dirA + dirB) / (1f + Vector3.Dot(dirA, dirB));
-			Vector3 a1 = intersect - dirA * multiple.magnitude * definition.meshWidth;
-			Vector3 b1 = intersect + dirB * multiple.magnitude * definition.meshWidth;
+			Vector3 a1 = intersect - dirA * multiple.magnitude * width;
+			Vector3 b1 = intersect + dirB * multiple.magnitude * width;
 			
 			Vector3 normal = Vector3.up;
 			
@@ -35,15 +35,15 @@ namespace Sticky.Utils.RoadGenerator {
 				curOld = cur;
 				// Create a strip
 				foreach(var v in subMeshes) {
-					v.AddStrip(cur, dirA, normal, distance*v.texturePerMeter, distance*v.texturePerMeter, definition.meshWidth, definition.meshHeight, split);
+					v.AddStrip(cur, dirA, normal, distance*v.texturePerMeter, distance*v.texturePerMeter, width, height, split);
 				}
 			}
 			
-			Vector3 xA = Vector3.Cross(normal, dirA).normalized * definition.meshWidth;
+			Vector3 xA = Vector3.Cross(normal, dirA).normalized * width;
 			Vector3 aL = a1 - xA;
 			Vector3 aR = a1 + xA;
 			
-			Vector3 xMult = Vector3.Cross(normal, multiple).normalized * definition.meshWidth * multiple.magnitude;
+			Vector3 xMult = Vector3.Cross(normal, multiple).normalized * width * multiple.magnitude;
 			Vector3 mdL = intersect - xMult;
 			Vector3 mdR = intersect + xMult;
 
@@ -51,7 +51,7 @@ namespace Sticky.Utils.RoadGenerator {
 			float mdLengB = distance + (mdR - aR).magnitude;
 
 			foreach(var v in subMeshes)
-				v.AddStrip(intersect, multiple.normalized, normal, mdLengA*v.texturePerMeter, mdLengB*v.texturePerMeter, definition.meshWidth * multiple.magnitude, definition.meshHeight, split);
+				v.AddStrip(intersect, multiple.normalized, normal, mdLengA*v.texturePerMeter, mdLengB*v.texturePerMeter, width * multiple.magnitude, height, split);
 
 			curOld = b1;
 			for(int i=0; i<target.segments/2; i++) {
@@ -60,7 +60,7 @@ namespace Sticky.Utils.RoadGenerator {
 				curOld = cur;
 				// Create a strip
 				foreach(var v in subMeshes)
-					v.AddStrip(cur, dirB, normal, distance*v.texturePerMeter, distance*v.texturePerMeter, definition.meshWidth, definition.meshHeight, split);
+					v.AddStrip(cur, dirB, normal, distance*v.texturePerMeter, distance*v.texturePerMeter, width, height, split);
 			}
 			
 			if(split) {
