@@ -6,6 +6,7 @@ namespace Sticky.Utils.Flow
     /// Work that a flow state does while it is active.
     /// </summary>
     [Classification("FLOW")]
+    [System.Serializable]
     public abstract class FlowAction : Node, ICommunicant
     {
         public void RegisterCommunicationChannel(IEventDispatcher communicationChannel)
