@@ -76,7 +76,7 @@ namespace Uncle {
         protected void Awake() {
             Entity = GetComponent<Entity>();
             if(DetectablePoints == null) {
-                DetectablePoints = new List<Transform>();
+                DetectablePoints = new List<Transform>(subDetectables);
             }
             GlobalEvents.Subscribe<EntityDiedEvent>(OnEntityDiedEvent);
         }
