@@ -5,6 +5,7 @@ namespace Sticky.Utils.Flow
     /// <summary>
     /// Work that a flow state does while it is active.
     /// </summary>
+    [System.Serializable]
     [Classification("FLOW")]
     public abstract class FlowAction : Node, ICommunicant
     {
