@@ -68,6 +68,8 @@ namespace UnityEngine
 				}
 			}
 			CallAll("LateUpdate");
+			CallAll("OnGUI");
+			GUILayout.EngineClicked = null;
 			EngineCoroutines.Resume(true);
 			EndOfFrame();
 		}
@@ -103,6 +105,7 @@ namespace UnityEngine
 			Resources.EngineClear();
 			Time.EngineReset();
 			Input.EngineReset();
+			GUILayout.EngineClicked = null;
 			Random.EngineReseed();
 			Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 			QualitySettings.SetQualityLevel(QualitySettings.DefaultLevel);
@@ -112,6 +115,8 @@ namespace UnityEngine
 		public static void SetKey(KeyCode key, bool down) => Input.EngineSetKey(key, down);
 
 		public static void SetAxis(string axisName, float value) => Input.EngineSetAxis(axisName, value);
+
+		public static void ClickGUIButton(string text) => GUILayout.EngineClicked = text;
 
 		public static void SetInternetReachability(NetworkReachability reachability) => Application.internetReachability = reachability;
 

@@ -1,4 +1,5 @@
-// Stand-in for the Unity engine: the immediate-mode GUI keeps its state and draws nothing; no button is ever clicked.
+// Stand-in for the Unity engine: the immediate-mode GUI keeps its state and draws nothing; OnGUI runs once a frame, and a
+// GUILayout button is clicked only when the host asks (EngineHost.ClickGUIButton), on the next OnGUI pass.
 namespace UnityEngine
 {
 	public static class Screen
@@ -61,7 +62,9 @@ namespace UnityEngine
 		{
 		}
 
-		public static bool Button(string text, params GUILayoutOption[] options) => false;
+		internal static string EngineClicked;
+
+		public static bool Button(string text, params GUILayoutOption[] options) => text == EngineClicked;
 
 		public static GUILayoutOption Width(float width) => new GUILayoutOption("Width", width);
 
