@@ -7,7 +7,6 @@ namespace Sticky.Utils.Flow
     /// </summary>
     [System.Serializable]
     [Classification("FLOW")]
-    [System.Serializable]
     public abstract class FlowAction : Node, ICommunicant
     {
         public void RegisterCommunicationChannel(IEventDispatcher communicationChannel)
