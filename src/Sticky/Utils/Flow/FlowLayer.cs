@@ -15,9 +15,9 @@ namespace Sticky.Utils.Flow
         {
             get
             {
-                return this.GetComponentsInChildren<MonoBehaviour>(true).Cast<object>()
-                    .Concat(this.Parts)
-                    .Concat(this.nodesInstance.nodes.OfType<FlowState>().SelectMany(state => state.actions).Cast<object>());
+                return this.Parts
+                    .Concat(this.nodesInstance.nodes.OfType<FlowState>().SelectMany(state => state.actions).Cast<object>())
+                    .Concat(this.GetComponentsInChildren<MonoBehaviour>(true).Cast<object>());
             }
         }
 
