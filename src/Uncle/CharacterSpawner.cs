@@ -30,6 +30,11 @@ namespace Uncle
 			var selected = ServiceLocator.Instance.Get<PlayerDataService>().Instance.SelectedCharacter;
 			var details = this.characters.First(c => c.ID == selected);
 			this.character = ContextService.Instantiate(details.Prefab, this.transform.position, this.transform.rotation) as GameObject;
+			foreach (var remapper in this.character.GetComponentsInChildren<ICharacterRemapper>(true))
+			{
+				remapper.PreSpawn();
+				remapper.PostSpawn(this.character, this.character);
+			}
 			Debug.Log("[CharacterSpawner] Spawned " + selected);
 		}
 
