@@ -5,7 +5,8 @@ using UnityEngine.UI;
 namespace Sticky.Utils
 {
     /// <summary>
-    /// Shows a text item on the Text beside it; "{name}" in it is replaced by the variable of that name.
+    /// Shows a text item on the Text beside it, which shows only while this is enabled; "{name}" in it is replaced by
+    /// the variable of that name.
     /// </summary>
     [RequireComponent(typeof(Text))]
     public class LocalizedText : MonoBehaviour
@@ -29,7 +30,17 @@ namespace Sticky.Utils
 
         protected void OnEnable()
         {
+            this.GetComponent<Text>().enabled = true;
             this.Refresh();
+        }
+
+        protected void OnDisable()
+        {
+            var label = this.GetComponent<Text>();
+            if (label != null)
+            {
+                label.enabled = false;
+            }
         }
 
         private void Refresh()
