@@ -1,3 +1,4 @@
+using Uncle;
 using UnityEngine;
 
 namespace Sticky.Utils
@@ -5,7 +6,7 @@ namespace Sticky.Utils
     /// <summary>
     /// Moves an entity's body; the entity's animator drives it.
     /// </summary>
-    public abstract class EntityMovementController : MonoBehaviour
+    public abstract class EntityMovementController : MonoBehaviour, IFlockMember
     {
         protected Animator animator;
 
@@ -22,5 +23,10 @@ namespace Sticky.Utils
         }
 
         public abstract void ApplyDisplacement(Vector3 displacement);
+
+        public void ApplyQueueForce(Vector3 force)
+        {
+            this.ApplyDisplacement(force);
+        }
     }
 }
