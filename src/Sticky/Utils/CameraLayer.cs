@@ -5,9 +5,10 @@ using UnityEngine;
 namespace Sticky.Utils
 {
     /// <summary>
-    /// Places a camera after the active CameraBehaviour, blending over from where the camera was when the
-    /// behaviour was cross-faded to. Behaviours are never disabled by the layer. Of several enabled layers
-    /// driving the same camera, the one that cross-faded last and still has an active behaviour wins.
+    /// Places a camera's rig (its parent, else the camera itself) after the active CameraBehaviour, blending over
+    /// from where it was when the behaviour was cross-faded to; the camera's local rotation stays an offset in the
+    /// rig. Behaviours are never disabled by the layer. Of several enabled layers driving the same camera, the one
+    /// that cross-faded last and still has an active behaviour wins.
     /// </summary>
     public class CameraLayer : MonoBehaviour
     {
@@ -52,8 +53,8 @@ namespace Sticky.Utils
             this.fadeStart = new CameraBehaviour.CameraPositioning();
             if (camera != null)
             {
-                this.fadeStart.position = camera.transform.position;
-                this.fadeStart.rotation = camera.transform.rotation;
+                this.fadeStart.position = Rig(camera).position;
+                this.fadeStart.rotation = Rig(camera).rotation;
                 this.fadeStart.fieldOfView = camera.fieldOfView;
             }
 
@@ -84,16 +85,17 @@ namespace Sticky.Utils
             var positioning = this.activeBehaviour.GetPositionAndOrientation(new CameraBehaviour.CameraPositioning());
             float blend = this.fadeTimer == null ? 1f : this.fadeTimer.progress;
 
+            var rig = Rig(camera);
             if (positioning.positionWasSet)
             {
-                camera.transform.position = this.fadeStart.positionWasSet
+                rig.position = this.fadeStart.positionWasSet
                     ? Vector3.Lerp(this.fadeStart.position, positioning.position, blend)
                     : positioning.position;
             }
 
             if (positioning.rotationWasSet)
             {
-                camera.transform.rotation = this.fadeStart.rotationWasSet
+                rig.rotation = this.fadeStart.rotationWasSet
                     ? Quaternion.Slerp(this.fadeStart.rotation, positioning.rotation, blend)
                     : positioning.rotation;
             }
@@ -115,6 +117,11 @@ namespace Sticky.Utils
                     faded();
                 }
             }
+        }
+
+        private static Transform Rig(Camera camera)
+        {
+            return camera.transform.parent != null ? camera.transform.parent : camera.transform;
         }
 
         private bool IsCovered(Camera camera)
