@@ -31,6 +31,23 @@ namespace Scripts.Tests
             EngineHost.Reset();
         }
 
+        /// <summary>
+        /// Writes an asset (single quotes for double) under Resources/Tests and returns its resource name.
+        /// </summary>
+        protected static string Write(string json)
+        {
+            var name = "Tests/" + (uint)json.GetHashCode();
+            var file = Path.Combine(AppContext.BaseDirectory, "Resources", name + ".json");
+            Directory.CreateDirectory(Path.GetDirectoryName(file));
+            File.WriteAllText(file, json.Replace('\'', '"'));
+            return name;
+        }
+
+        protected static GameObject Spawn(string prefab)
+        {
+            return (GameObject)UnityEngine.Object.Instantiate(Resources.Load(Write("{'prefab': " + prefab + "}")));
+        }
+
         protected static T Get<T>()
         {
             return ServiceLocator.Instance.Get<T>();

@@ -190,19 +190,5 @@ namespace Scripts.Tests
                 'children': [{'name': 'Explosives', 'components': [{'type': 'Uncle.ExplosivesManager', 'fields': {'id': 4, 'supportsCombatStance': false}},
                 {'type': 'Uncle.ExplosivesMagazine', 'fields': {'clip': {'type': 'Explosives', 'capacity': 2, 'amount': 2}}}]}]}").GetComponent<Entity>();
         }
-
-        private static string Write(string json)
-        {
-            var name = "Tests/Hud" + (uint)json.GetHashCode();
-            var file = Path.Combine(AppContext.BaseDirectory, "Resources", name + ".json");
-            Directory.CreateDirectory(Path.GetDirectoryName(file));
-            File.WriteAllText(file, json.Replace('\'', '"'));
-            return name;
-        }
-
-        private static GameObject Spawn(string prefab)
-        {
-            return (GameObject)Object.Instantiate(Resources.Load(Write("{'prefab': " + prefab + "}")));
-        }
     }
 }

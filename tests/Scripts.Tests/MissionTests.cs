@@ -196,14 +196,5 @@ namespace Scripts.Tests
             var sheets = (Dictionary<string, Dictionary<string, string>>)typeof(global::Localization).GetField("sheets", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
             sheets["Game"]["use_metric_system"] = metric.ToString();
         }
-
-        private static GameObject Spawn(string prefab)
-        {
-            var name = "Tests/Mission" + (uint)prefab.GetHashCode();
-            var file = Path.Combine(AppContext.BaseDirectory, "Resources", name + ".json");
-            Directory.CreateDirectory(Path.GetDirectoryName(file));
-            File.WriteAllText(file, "{\"prefab\": " + prefab.Replace('\'', '"') + "}");
-            return (GameObject)Object.Instantiate(Resources.Load(name));
-        }
     }
 }

@@ -89,19 +89,5 @@ namespace Scripts.Tests
             EngineHost.Step(0.02f);
             return car.GetComponent<StaticVehicle>();
         }
-
-        private static string Write(string json)
-        {
-            var name = "Tests/Spawn" + (uint)json.GetHashCode();
-            var file = Path.Combine(AppContext.BaseDirectory, "Resources", name + ".json");
-            Directory.CreateDirectory(Path.GetDirectoryName(file));
-            File.WriteAllText(file, json.Replace('\'', '"'));
-            return name;
-        }
-
-        private static GameObject Spawn(string prefab)
-        {
-            return (GameObject)Object.Instantiate(Resources.Load(Write("{'prefab': " + prefab + "}")));
-        }
     }
 }
