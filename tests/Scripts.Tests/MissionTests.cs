@@ -23,19 +23,29 @@ namespace Scripts.Tests
             var data = Briefing(@"{'missionType': 'Elimination', 'strings': [{'key': 'targetType', 'value': 'Officer'}],
                 'ints': [{'key': 'recommendedWeapon', 'value': 3}, {'key': 'targetCount', 'value': 2}],
                 'vector3s': [{'key': 'startLocation', 'value': {'x': 110, 'y': 0, 'z': 5}}]}");
-            Get<PlayerDataService>().Instance.SelectedCharacter = CharacterID.Kuryakin;
+            Get<LocalizationService>();
+            foreach (var character in new[] { CharacterID.Solo, CharacterID.Kuryakin })
+            {
+                Get<PlayerDataService>().Instance.SelectedCharacter = character;
+                var texts = new[] { MissionType.Elimination, MissionType.Delivery, MissionType.Prevention, MissionType.LastManStanding }
+                    .Select(type => MissionBriefingParser.ParseGoal(type).Value).Concat(new[] { MissionBriefingParser.ParseDescriptionIntro().Value,
+                        MissionBriefingParser.ParseIntelIntro().Value, MissionBriefingParser.ParseName(MissionType.Elimination).Value,
+                        MissionBriefingParser.ParseReccomendedCourseOfAction(data).Value }).Concat(WeaponDatabase.GetWeapons(WeaponSet.Solo).Select(weapon => weapon.PickupText.Value));
+                Assert.DoesNotContain(texts, text => text.Contains('/'));
+            }
 
             Assert.Equal("Missions/briefing_description_elimination_officer", MissionBriefingParser.ParseDescription(data).Value);
-            Assert.Equal("Missions/briefing_goal_intel_a", MissionBriefingParser.ParseGoal(MissionType.Delivery).Value);
-            Assert.Equal("Missions/briefing_goal_defeatsolo_a", MissionBriefingParser.ParseGoal(MissionType.LastManStanding).Value);
-            Assert.Equal("Tutorial/tutorial_briefing_kuryakin", MissionBriefingParser.ParseDescriptionIntro().Value);
+            Assert.Equal("Collect the intel and deliver it.", MissionBriefingParser.ParseGoal(MissionType.Delivery).Value);
+            Assert.Equal("Defeat Solo.", MissionBriefingParser.ParseGoal(MissionType.LastManStanding).Value);
+            Assert.Equal("Kuryakin, learn the ropes before your first mission.", MissionBriefingParser.ParseDescriptionIntro().Value);
+            Assert.Equal("MISSION BRIEFING", MissionBriefingParser.ParseName(MissionType.Intro).Value);
             Assert.Equal("Mitte", MissionBriefingParser.ParseStartLocation(data).Value);
             Assert.Equal("", MissionBriefingParser.ParseDestinationLocation(data).Value);
             Assert.Equal("2 targets, 0 guards", MissionBriefingParser.ParseIntel(new UnlocalizedStringItem(MissionBriefingParser.ParseTargetCount(data) + " targets"),
                 new UnlocalizedStringItem(MissionBriefingParser.ParseGuardCount(data) + " guards")).Value);
-            Assert.Equal("Game/weapon_pistol", MissionBriefingParser.ParseRecommendedWeapon(Briefing(@"{}")).Value);
-            Assert.Equal("Game/weapon_sniper", MissionBriefingParser.ParseRecommendedWeapon(data).Value);
-            Assert.Equal("Game/weapon_sniper", MissionBriefingParser.ParseRecommendedWeapon(Briefing(@"{}")).Value);
+            Assert.Equal("Pistol", MissionBriefingParser.ParseRecommendedWeapon(Briefing(@"{}")).Value);
+            Assert.Equal("Sniper rifle", MissionBriefingParser.ParseRecommendedWeapon(data).Value);
+            Assert.Equal("Sniper rifle", MissionBriefingParser.ParseRecommendedWeapon(Briefing(@"{}")).Value);
         }
 
         [Fact]

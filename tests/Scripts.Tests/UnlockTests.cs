@@ -112,9 +112,10 @@ namespace Scripts.Tests
             var player = FlowTests.Player();
             player.gameObject.AddComponent<SphereCollider>();
 
+            Get<LocalizationService>();
             Visit(player);
             Assert.False(door.activeSelf);
-            Assert.Equal("Unlockables/popup_vehiclelocked", UnityEngine.Object.FindObjectOfType<Text>().text);
+            Assert.Equal("This vehicle is locked. Find its code to unlock it.", UnityEngine.Object.FindObjectOfType<Text>().text);
             Get<UnlockMessageService>();
             GlobalEvents.Invoke(new UnlockValidCodeEvent("SPORTSCAR"));
             Visit(player);
