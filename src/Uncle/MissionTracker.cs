@@ -7,7 +7,8 @@ namespace Uncle
 {
 	/// <summary>
 	/// The score of the mission being played: a score for finishing it, scaled by its challenge, and one for each
-	/// enemy the player kills on the way.
+	/// enemy the player kills on the way. A finished mission's score stays, for its score screen, until the next
+	/// mission first scores.
 	/// </summary>
 	public class MissionTracker : IService
 	{
@@ -19,6 +20,7 @@ namespace Uncle
 
 		private readonly List<KeyValuePair<string, SecureInt>> subscores = new List<KeyValuePair<string, SecureInt>>();
 		private bool tracking;
+		private bool cleared;
 
 		public MissionTracker()
 		{
@@ -37,9 +39,7 @@ namespace Uncle
 
 		public void Begin()
 		{
-			this.subscores.Clear();
-			this.subscores.Add(new KeyValuePair<string, SecureInt>(MISSION_SUBSCORE, 0));
-			this.subscores.Add(new KeyValuePair<string, SecureInt>(KILLS_SUBSCORE, 0));
+			this.cleared = false;
 			this.tracking = true;
 		}
 
@@ -59,6 +59,14 @@ namespace Uncle
 
 		private void Add(string id, int amount)
 		{
+			if (!this.cleared)
+			{
+				this.subscores.Clear();
+				this.subscores.Add(new KeyValuePair<string, SecureInt>(MISSION_SUBSCORE, 0));
+				this.subscores.Add(new KeyValuePair<string, SecureInt>(KILLS_SUBSCORE, 0));
+				this.cleared = true;
+			}
+
 			var index = this.subscores.FindIndex(s => s.Key == id);
 			this.subscores[index] = new KeyValuePair<string, SecureInt>(id, this.subscores[index].Value + amount);
 		}

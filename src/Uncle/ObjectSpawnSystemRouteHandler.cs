@@ -53,9 +53,9 @@ namespace Uncle
 			}
 
 			// The margin is the larger of the two radii and is applied to x and z only.
-			// Bounds.Expand grows the size, so a radius of 40 widens each side by 20.
+			// Bounds.Expand grows the size, so twice the radius widens each side by the radius.
 			float spawnRadius = Mathf.Max(route.Configuration.SpawnRadius, route.Configuration.RemoveRadius);
-			bounds.Expand(new Vector3(spawnRadius, 0, spawnRadius));
+			bounds.Expand(new Vector3(spawnRadius * 2, 0, spawnRadius * 2));
 
 			return bounds;
 		}

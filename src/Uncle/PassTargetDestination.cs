@@ -3,8 +3,8 @@
  * placing a marker there, and showing the remaining distance. Apply starts two coroutines under
  * this instance. CreateNotification builds the notification after a delay. UpdatePosition measures
  * the distance every frame and refreshes the text once the notification exists. On arrival it
- * raises an in-place event and retries boarding a vehicle. CleanUp stops both coroutines and
- * removes the marker.
+ * raises an in-place event and retries boarding a vehicle. CleanUp stops both coroutines,
+ * removes the marker and closes the notification.
  */
 using System;
 using System.Collections;
@@ -55,6 +55,10 @@ namespace Uncle
             {
                 UnityEngine.Object.Destroy(marker);
             }
+            if (notification != null && notification.Handle != null)
+            {
+                notification.Close(false);
+            }
         }
 
         IEnumerator CreateNotification()
@@ -93,9 +97,8 @@ namespace Uncle
 
                 if (notification != null && notification.Handle != null)
                 {
-                    float displayDistance = distance;
-                    // Imperial values are floored to whole feet, so a converted 12.9 ft shows 12.
-                    // Metric values are rounded by the "0" format, so 3.7 m shows 4.
+                    float displayDistance = Mathf.Floor(distance);
+                    // Both are floored to whole units, so 3.7 m shows 3 and a converted 12.9 ft shows 12.
                     if (!useMetricSystem)
                     {
                         // convert to Feet

@@ -58,9 +58,9 @@ namespace Uncle
         {
             SetLocalInt("passedTutorial", 0);
             SetLocalInt("progressIndex", 0);
-            // Only the stored values and the dictionary are reset; the PassedTutorial and
-            // ProgressIndex properties keep their in-memory values, and the empty dictionary gets
-            // no keys until the next Load.
+            PassedTutorial = false;
+            ProgressIndex = 0;
+            // The empty dictionary gets no keys until the next Load.
             MissionData = new Dictionary<MissionType, int>();
             string DataAsString = Sticky.Utils.JSON.ToJson(MissionData, false);
             SetLocalString("missionData", DataAsString);

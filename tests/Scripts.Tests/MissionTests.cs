@@ -69,11 +69,13 @@ namespace Scripts.Tests
         [Fact]
         public void ScoreScreenFillsOneRowPerSubscoreHalfASecondApartThenShowsTheTotal()
         {
-            var tracker = Get<MissionTracker>();
-            tracker.Begin();
+            var player = Player();
+            new GameObject("Missions").AddComponent<MissionSystem>();
+            EngineHost.Step(0.02f);
             var enemy = Spawn(@"{'name': 'Enemy', 'components': [{'type': 'Sticky.Utils.Entity', 'fields': {'tags': ['Enemy']}}]}");
-            GlobalEvents.Invoke(new EntityDiedEvent(new DamageInfo(Player(), enemy.GetComponent<Entity>(), DamageType.Projectile, 100)));
-            tracker.Complete(SerializedMissionLibrary.Instance.Missions[3]);
+            GlobalEvents.Invoke(new EntityDiedEvent(new DamageInfo(player, enemy.GetComponent<Entity>(), DamageType.Projectile, 100)));
+            GlobalEvents.Invoke(new EntityInPlaceEvent(player));
+            EngineHost.Step(0.02f);
             var screen = Spawn(@"{'name': 'Score', 'components': [{'type': 'Uncle.MissionScoreDisplayer', 'fields': {'totalScoreField': {'$ref': 'Total'},
                 'subscoreEntry': {'$ref': 'Rows/Row'}, 'subscoreTitleMapping': [{'subscoreID': 'mission', 'localizationSheet': 'Score', 'localizationKey': 'mission'},
                 {'subscoreID': 'kills', 'localizationSheet': 'Score', 'localizationKey': 'kills'}]}}], 'children': [" + Label("Total") + @", {'name': 'Rows', 'children': [
@@ -84,12 +86,12 @@ namespace Scripts.Tests
 
             screen.GetComponent<MissionScoreDisplayer>().Initialize();
             EngineHost.Run(0.6f);
-            Assert.Equal("1200", total());
+            Assert.Equal("1000", total());
             Assert.False(rows[1].gameObject.activeSelf);
             EngineHost.Run(0.5f);
             Assert.True(rows[1].gameObject.activeSelf);
-            Assert.Equal("1300", total());
-            Assert.Equal(new[] { "SCORE/MISSION", "1200", "SCORE/KILLS", "100" }, rows.SelectMany(r => r.GetComponentsInChildren<Text>(true)).Select(t => t.text));
+            Assert.Equal("1100", total());
+            Assert.Equal(new[] { "SCORE/MISSION", "1000", "SCORE/KILLS", "100" }, rows.SelectMany(r => r.GetComponentsInChildren<Text>(true)).Select(t => t.text));
         }
 
         [Fact]
@@ -111,8 +113,8 @@ namespace Scripts.Tests
             loaded.ClearData();
             var cleared = new PlayerDataMission(CharacterID.Solo);
             cleared.Load();
-            Assert.False(cleared.PassedTutorial);
-            Assert.Equal(0, cleared.ProgressIndex + cleared.MissionData.Values.Sum());
+            Assert.False(cleared.PassedTutorial || loaded.PassedTutorial);
+            Assert.Equal(0, cleared.ProgressIndex + cleared.MissionData.Values.Sum() + loaded.ProgressIndex);
         }
 
         [Fact]
@@ -144,14 +146,14 @@ namespace Scripts.Tests
 
         [Theory]
         [InlineData(true, "Target escaping: 20 m")]
-        [InlineData(false, "Target escaping: 65 ft")]
+        [InlineData(false, "Target escaping: 67 ft")]
         public void EscapingTargetShowsItsDistanceThenBoardsTheCarAtItsDestination(bool metric, string text)
         {
             UseMetricSystem(metric);
             var inPlace = new List<Entity>();
             GlobalEvents.Subscribe<EntityInPlaceEvent>(e => inPlace.Add(e.Entity));
             Spawn(@"{'name': 'Car', 'position': [0, 0, 21], 'components': [{'type': 'Uncle.InteractiveVehicle'}], 'children': [{'name': 'Door', 'components': [{'type': 'Uncle.VehicleDoor'}]}]}");
-            var target = Spawn(@"{'name': 'Target', 'components': [{'type': 'Sticky.Utils.Entity', 'fields': {'tags': ['Enemy']}}, {'type': 'AI.Characteristics'}, {'type': 'Uncle.CharacterVehicleController'}]}");
+            var target = Spawn(@"{'name': 'Target', 'position': [0, 0, -0.7], 'components': [{'type': 'Sticky.Utils.Entity', 'fields': {'tags': ['Enemy']}}, {'type': 'AI.Characteristics'}, {'type': 'Uncle.CharacterVehicleController'}]}");
             new PassTargetDestination().Apply(target, Route(new Vector3(0, 0, 20)));
             Assert.Equal(new Vector3(0, 0, 20), target.GetComponent<AI.Characteristics>().GetVector3("TargetDestination"));
 
@@ -161,6 +163,18 @@ namespace Scripts.Tests
             EngineHost.Run(0.1f);
             Assert.Equal(new[] { target.GetComponent<Entity>() }, inPlace);
             Assert.Equal(CharacterVehicleController.State.Seated, target.GetComponent<CharacterVehicleController>().CurrentState);
+        }
+
+        [Fact]
+        public void EscapingTargetCleanedUpBeforeItArrivesClosesItsNotice()
+        {
+            var objective = new PassTargetDestination();
+            objective.Apply(Spawn(@"{'name': 'Target', 'components': [{'type': 'Sticky.Utils.Entity'}, {'type': 'AI.Characteristics'}]}"), Route(new Vector3(0, 0, 20)));
+            EngineHost.Run(1.1f);
+            Assert.NotNull(Object.FindObjectOfType<Text>());
+            objective.CleanUp();
+            EngineHost.Run(3.1f);
+            Assert.Null(Object.FindObjectOfType<Text>());
         }
 
         private static MissionBriefingData Briefing(string json)

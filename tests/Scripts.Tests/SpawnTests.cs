@@ -18,11 +18,11 @@ namespace Scripts.Tests
                 'density': 1, 'lowEndDensity': 1, 'targetCount': 1, 'spawnRadius': 40, 'removeRadius': 30}}");
             var route = Spawn(@"{'name': 'Route', 'components': [{'type': 'Uncle.Route', 'fields': {'configuration': {'$asset': '" + config + @"'}}}],
                 'children': [{'name': 'A'}, {'name': 'B', 'position': [10, 0, 0]}]}");
-            var player = (GameObject)Object.Instantiate(Resources.Load<GameObject>("Characters/SoloCharacter"), new Vector3(0, 0, 21), Quaternion.identity);
+            var player = (GameObject)Object.Instantiate(Resources.Load<GameObject>("Characters/SoloCharacter"), new Vector3(5, 0, 41), Quaternion.identity);
 
             EngineHost.Run(0.1f);
             Assert.Empty(Object.FindObjectsOfType<MinimapMarker>());
-            player.transform.position = new Vector3(0, 0, 19);
+            player.transform.position = new Vector3(5, 0, 39);
             EngineHost.Run(0.1f);
             Assert.Single(Object.FindObjectsOfType<MinimapMarker>());
             route.SetActive(false);
