@@ -23,7 +23,7 @@ namespace Uncle
         {
             base.OnActivate();
 
-            multiplayerGameService = ServiceLocator.Instance.Get<MultiplayerGameService>();
+            multiplayerGameService = ServiceLocator.Instance.Get<MultiplayerGameService>(false);
             multiplayerGameService.RegisterCommunicationChannel(dispatcher);
             if (!multiplayerGameService.IsRunning)
             {

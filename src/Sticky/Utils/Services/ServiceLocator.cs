@@ -6,7 +6,7 @@ namespace Sticky.Utils.Services
 {
     /// <summary>
     /// Builds each service once, through the IServiceFactory that the code defines for it, else with its
-    /// parameterless constructor, and starts the runnable ones.
+    /// parameterless constructor, and starts the runnable ones unless the caller starts them itself.
     /// </summary>
     public class ServiceLocator : IServiceLocator
     {
@@ -29,6 +29,11 @@ namespace Sticky.Utils.Services
 
         public T Get<T>()
         {
+            return this.Get<T>(true);
+        }
+
+        public T Get<T>(bool start)
+        {
             object service;
             if (!this.services.TryGetValue(typeof(T), out service))
             {
@@ -37,7 +42,7 @@ namespace Sticky.Utils.Services
                 this.services[typeof(T)] = service;
 
                 var runnable = service as BasicRunnableService;
-                if (runnable != null)
+                if (runnable != null && start)
                 {
                     runnable.Start();
                 }
