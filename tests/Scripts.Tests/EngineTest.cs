@@ -1,6 +1,8 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Reflection;
+using System.Threading;
 using Sticky.Utils;
 using Sticky.Utils.Services;
 using UnityEngine;
@@ -46,6 +48,19 @@ namespace Scripts.Tests
         protected static GameObject Spawn(string prefab)
         {
             return (GameObject)UnityEngine.Object.Instantiate(Resources.Load(Write("{'prefab': " + prefab + "}")));
+        }
+
+        /// <summary>
+        /// Steps frames until work on a socket or a thread is done, for at most half a minute.
+        /// </summary>
+        protected static void StepUntil(Func<bool> done)
+        {
+            var clock = Stopwatch.StartNew();
+            while (!done() && clock.Elapsed.TotalSeconds < 30)
+            {
+                EngineHost.Step(0.02f);
+                Thread.Sleep(5);
+            }
         }
 
         protected static T Get<T>()

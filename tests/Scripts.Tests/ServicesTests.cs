@@ -4,7 +4,6 @@ using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Text;
-using System.Threading;
 using Sticky.Utils;
 using Uncle;
 using UnityEngine;
@@ -93,12 +92,7 @@ namespace Scripts.Tests
 
         private static void Download()
         {
-            var loader = Get<ConfigurationLoader>();
-            for (int i = 0; i < 500 && CoroutineService.HasContextStatic(loader); i++)
-            {
-                EngineHost.Step(0.02f);
-                Thread.Sleep(10);
-            }
+            StepUntil(() => !CoroutineService.HasContextStatic(Get<ConfigurationLoader>()));
         }
 
         private static string Encoded(string laserCutterCode)

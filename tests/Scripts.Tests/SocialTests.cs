@@ -4,7 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
-using System.Threading;
+using System.Reflection;
 using Uncle;
 using UnityEngine;
 using UserData;
@@ -52,11 +52,8 @@ namespace Scripts.Tests
 
                 var user = new SocialUser();
                 user.pictureUrl = "http://127.0.0.1:" + port + path;
-                for (int i = 0; i < 100; i++)
-                {
-                    EngineHost.Step(0.02f);
-                    Thread.Sleep(5);
-                }
+                // The download sets the picture only once it has finished.
+                StepUntil(() => typeof(SocialUser).GetField("_picture", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(user) != null);
 
                 Assert.Equal(new[] { width, height }, new[] { user.picture.width, user.picture.height });
             }
