@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Application, QualitySettings, Time (driven by EngineHost), Random, PlayerPrefs, Debug.
+// Stand-in for the Unity engine: Application (ExternalEval only records the script: there is no web page), QualitySettings, Time (driven by EngineHost), Random, PlayerPrefs, Debug.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -33,6 +33,10 @@ namespace UnityEngine
 		public static NetworkReachability internetReachability { get; internal set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
 
 		public static AsyncOperation LoadLevelAdditiveAsync(string levelName) => new AsyncOperation();
+
+		public static readonly List<string> ExternalEvalScripts = new List<string>();
+
+		public static void ExternalEval(string script) => ExternalEvalScripts.Add(script);
 	}
 
 	public static class SystemInfo

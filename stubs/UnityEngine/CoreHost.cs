@@ -108,6 +108,7 @@ namespace UnityEngine
 			GUILayout.EngineClicked = null;
 			Random.EngineReseed();
 			Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+			Application.ExternalEvalScripts.Clear();
 			QualitySettings.SetQualityLevel(QualitySettings.DefaultLevel);
 			EngineResetting?.Invoke();
 		}

@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using Sticky.Utils;
 using UnityEngine;
 using Xunit;
@@ -35,16 +36,25 @@ namespace Scripts.Tests
         }
 
         [Fact]
-        public void ScriptRequestCompletesAndCallsBack()
+        public void ScriptRequestsReachThePageAndEachGetsItsAnswer()
         {
-            int calls = 0;
-            string answer = "none";
+            string title = null, href = null;
 
-            RawJSRequest.Run("cb(document.title);", result => { calls++; answer = result; });
-            EngineHost.Step(0.02f);
+            RawJSRequest.Run("cb(document.title);", result => title = result);
+            RawJSRequest.Run("cb(location.href);", result => href = result);
+            var scripts = Application.ExternalEvalScripts;
+            Assert.Equal(2, scripts.Count);
+            Assert.Contains("cb(document.title);", scripts[0]);
+            Assert.Contains("cb(location.href);", scripts[1]);
+            for (int i = 1; i >= 0; i--)
+            {
+                string receiver = scripts[i].Split('\'')[1];
+                Object.FindObjectsOfType<GameObject>().Single(o => o.name == receiver).SendMessage("OnJSResponse", i == 0 ? "Home" : "page.html");
+            }
+            EngineHost.Run(0.1f);
 
-            Assert.Equal(1, calls);
-            Assert.Null(answer);
+            Assert.Equal("Home", title);
+            Assert.Equal("page.html", href);
         }
 
         [Fact]

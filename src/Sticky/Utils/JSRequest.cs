@@ -13,10 +13,22 @@ namespace Sticky.Utils
 
 		protected static StringBuilder codeBuilder = new StringBuilder();
 
+		private GameObject receiver;
+
 		protected abstract string GetScript();
 		protected abstract T ParseResponse(string message);
 		protected sealed override IEnumerator RunRequest() {
-			yield break;
+			if (Application.isEditor) {
+				result = ParseResponse(GetEditorResponse());
+				yield break;
+			}
+			receiver = new GameObject();
+			receiver.name = "JSRequest" + receiver.GetHashCode();
+			receiver.AddComponent<JSResponseReceiver>().onResponse = OnResponse;
+			Application.ExternalEval(CreateJavascript(receiver.name, GetScript()));
+			while (receiver != null) {
+				yield return null;
+			}
 		}
 		protected JSRequest() {
 
@@ -32,6 +44,8 @@ namespace Sticky.Utils
 
 		void OnResponse (string message )
 		{
+			result = ParseResponse(message);
+			GameObject.Destroy(receiver);
 		}
 
 		private static string CreateJavascript(string receiver, string script) {
