@@ -35,6 +35,20 @@ namespace AI
             }	
 		}
 
+        public static void TrackDistance(T a, T b)
+        {
+            DistancePair dp = new DistancePair(a, b);
+            if (!distanceTable.ContainsKey(dp))
+            {
+                distanceTable.Add(dp, new DistanceResult { transA = a.transform, transB = b.transform });
+            }
+
+            if (!running)
+            {
+                Sticky.Utils.CoroutineService.StartCoroutineStatic(CalculateDistances(), distanceTable);
+            }
+        }
+
         public static void DebugTrackDistance(T a, T b)
         {
             if (Application.isEditor)

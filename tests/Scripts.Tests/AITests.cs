@@ -125,23 +125,45 @@ namespace Scripts.Tests
         {
             var info = Object("AIInfo", Vector3.zero).AddComponent<AIInfo>();
             info.gameObject.SetActive(true);
-            var soldier = Soldier(Vector3.zero, Graph(new Node[] { new State(), new MeleeState() }, Link(0, 1, new InspectingInSceneCondition())));
+            var soldier = Soldier(Vector3.zero, Graph(new Node[] { new State(), new CheckLocationState() }, Link(0, 1, Set(new SuspicionCondition(), "state", 2)), Link(1, 0, new SuspicionCondition())));
+            var other = Soldier(new Vector3(-50, 0, 0), Graph(new Node[] { new State(), new MeleeState() }, Link(0, 1, new InspectingInSceneCondition())));
             var player = Player(new Vector3(0, 0, -8));
             var passive = 0;
             GlobalEvents.Subscribe<AIAllPassiveEvent>(e => passive++);
             EngineHost.Step(0.02f);
             Assert.True(info.HasActiveAIInScene && !info.IsAggressiveEnemyInScene);
 
+            AudioPlayer.Blast(ScriptableObject.CreateInstance<AudioAsset>(), new Vector3(0, 0, 5));
+            EngineHost.Step(0.02f);
             soldier.GetComponent<Damageable>().TakeDamage(new DamageInfo(player, soldier, DamageType.Projectile, 10));
-            GlobalEvents.Invoke(new AIStartInspectingEvent(soldier));
             EngineHost.Step(0.02f);
             Assert.True(info.IsAggressiveEnemyInScene && info.IsInspectingAIInScene);
-            Assert.IsType<MeleeState>(Active(soldier));
+            Assert.IsType<CheckLocationState>(Active(soldier));
+            Assert.IsType<MeleeState>(Active(other));
 
+            EngineHost.Run(3f);
+            Assert.Equal(new Vector3(0, 0, 5), soldier.transform.position);
+            Assert.False(soldier.GetComponent<SuspicionController>().CheckingLocation || info.IsInspectingAIInScene);
             soldier.GetComponent<Damageable>().TakeDamage(new DamageInfo(player, soldier, DamageType.Projectile, 100));
             EngineHost.Step(0.02f);
-            Assert.False(info.IsAggressiveEnemyInScene || info.IsInspectingAIInScene);
+            Assert.False(info.IsAggressiveEnemyInScene);
             Assert.Equal(1, passive);
+        }
+
+        [Fact]
+        public void DistancingMeasuresTrackedPairsEveryFrame()
+        {
+            var a = Object("A", Vector3.zero).transform;
+            var b = Object("B", new Vector3(3, 0, 4)).transform;
+            var c = Object("C", new Vector3(0, 0, 2)).transform;
+            Distancing<Transform>.TrackDistance(a, b);
+            Distancing<Transform>.TrackDistance(c, a);
+            Assert.Equal(25f, Distancing<Transform>.SqrDistance(a, b));
+
+            c.position = new Vector3(0, 0, 6);
+            EngineHost.Step(0.02f);
+            Assert.Same(b, Distancing<Transform>.GetClosest(a, out var distance));
+            Assert.Same(c, Distancing<Transform>.GetFurthest(a, out distance));
         }
 
         [Fact]
@@ -183,14 +205,12 @@ namespace Scripts.Tests
             EngineHost.Run(5.5f);
             Assert.IsType<CoverState>(Active(soldier));
             Assert.Same(free, soldier.GetComponent<NearestViableCoverProvider>().TargetEntity);
-
-            soldier.GetComponent<MoveAction>().Move(free.transform.position);
-            soldier.Events.Invoke(new MoveToCoverPointEvent(free));
             Assert.False(free.IsFree);
             EngineHost.Run(1.5f);
             Assert.IsType<CoverState>(Active(soldier));
             EngineHost.Run(1f);
             Assert.IsType<MeleeState>(Active(soldier));
+            Assert.Equal(free.transform.position, soldier.transform.position);
 
             player.transform.position = new Vector3(-12, 0, 4);
             EngineHost.Step(0.02f);
@@ -345,7 +365,7 @@ namespace Scripts.Tests
         [Fact]
         public void RouteGivesTheNextNodeAndTheBrainFollowsItUntilTheNodeIsBehind()
         {
-            var soldier = Soldier(new Vector3(0, 0, 0), Graph(new Node[] { new State(), new MeleeState(), new CoverState() }, Link(0, 1, new FollowRouteCondition()), Link(1, 2, new TargetRouteNodeBehind())));
+            var soldier = Soldier(new Vector3(0, 0, 0), Graph(new Node[] { new State(), new MeleeState(), new State() }, Link(0, 1, new FollowRouteCondition()), Link(1, 2, new TargetRouteNodeBehind())));
             var route = Object("Route", Vector3.zero);
             foreach (var z in new[] { 1f, 5f, 9f })
             {
@@ -359,7 +379,7 @@ namespace Scripts.Tests
             Assert.IsType<MeleeState>(Active(soldier));
             soldier.transform.forward = -Vector3.forward;
             EngineHost.Step(0.02f);
-            Assert.IsType<CoverState>(Active(soldier));
+            Assert.IsType<State>(Active(soldier));
         }
 
         [Fact]
