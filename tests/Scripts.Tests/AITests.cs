@@ -240,7 +240,8 @@ namespace Scripts.Tests
         public void ShootAndStrafeInWeaponRangeClosesInAndFires()
         {
             var soldier = Soldier(Vector3.zero, Graph(new Node[] { new State(), Set(new ShootAndStrafeInWeaponRangeState(), "lineOfSightLayerMaskAsset", this.everything) }, Link(0, 1, new AggressiveCondition())));
-            var player = Player(new Vector3(0, 0, 19));
+            var player = FlowTests.Player();
+            player.transform.position = new Vector3(0, 0, 19);
             var hits = Record(player, typeof(EntityDamagedEvent));
             soldier.GetComponent<Animator>().SetCurrentState("Aim", "CombatReady");
             EngineHost.Run(6f);

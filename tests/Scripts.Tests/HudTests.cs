@@ -56,7 +56,7 @@ namespace Scripts.Tests
             Get<LocalizationService>();
             ((Dictionary<string, Dictionary<string, string>>)typeof(global::Localization).GetField("sheets", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null))["Game"]["use_metric_system"] = metric.ToString();
             MainCamera();
-            Player();
+            FlowTests.Player();
             var marker = ((GameObject)Object.Instantiate(Resources.Load("DestinationMarker"), new Vector3(0, 0, 20), Quaternion.identity)).GetComponent<MinimapMarker>();
             var label = Spawn(@"{'name': 'Label', 'components': [{'type': 'UnityEngine.UI.Text'}, {'type': 'Sticky.Utils.LocalizedText'}, {'type': 'Uncle.MinimapDistanceTrackElement'}]}");
             label.GetComponent<MinimapDistanceTrackElement>().SetTarget(marker.transform);
@@ -99,6 +99,18 @@ namespace Scripts.Tests
         }
 
         [Fact]
+        public void BothCharactersHaveADescriptionAPortraitAndAnOutfit()
+        {
+            foreach (var id in new[] { "Solo", "Kuryakin" })
+            {
+                var details = Resources.Load<CharacterDetails>("Characters/" + id);
+                Assert.NotEmpty(details.Description.Value);
+                Assert.NotNull(details.GetPortrait(0));
+                Assert.NotNull(details.GetOutfit(1));
+            }
+        }
+
+        [Fact]
         public void ProgressBarDrawingLeavesTheGuiColourAsItWas()
         {
             GUI.color = new Color(1, 1, 1, 0.5f);
@@ -112,7 +124,7 @@ namespace Scripts.Tests
             var enter = new CanEnterVehicle();
             var exit = new CanExitVehicle();
             Assert.False(enter.Validate() || exit.Validate());
-            var player = Player();
+            var player = FlowTests.Player();
             Spawn(@"{'name': 'Car', 'position': [2, 0, 0], 'components': [{'type': 'Uncle.InteractiveVehicle'}], 'children': [{'name': 'Door', 'position': [-1, 0, 0], 'components': [{'type': 'Uncle.VehicleDoor'}]}]}");
 
             Assert.True(enter.Validate());
@@ -127,7 +139,7 @@ namespace Scripts.Tests
         {
             var rule = new CanCutFence();
             Assert.False(rule.Validate());
-            Player();
+            FlowTests.Player();
             var fence = new GameObject("Fence") { tag = PlayerCuttableFenceController.CUTTABLE_FENCE_TAG };
             fence.transform.position = new Vector3(1, 0, 0);
 
@@ -144,7 +156,7 @@ namespace Scripts.Tests
             var place = new CanPlaceExplosives();
             var detonate = new CanDetonateExplosives();
             Assert.False(place.Validate() || detonate.Validate());
-            var combat = Player().GetComponent<EntityCombatController>();
+            var combat = FlowTests.Player().GetComponent<EntityCombatController>();
             new GameObject("Car").AddComponent<ExplosivesContainer>().transform.position = new Vector3(1, 0, 0);
 
             Assert.False(place.Validate());
@@ -162,7 +174,7 @@ namespace Scripts.Tests
         {
             var rule = new AllowMultiplayer();
             Assert.False(rule.Validate());
-            var player = Player();
+            var player = FlowTests.Player();
             new GameObject("Missions").AddComponent<MissionSystem>();
             EngineHost.Step(0.02f);
 
@@ -181,14 +193,6 @@ namespace Scripts.Tests
         private static Camera MainCamera()
         {
             return new GameObject("Camera") { tag = "MainCamera" }.AddComponent<Camera>();
-        }
-
-        private static Entity Player()
-        {
-            return Spawn(@"{'name': 'Player', 'components': [{'type': 'Sticky.Utils.Entity', 'fields': {'tags': ['Player']}}, {'type': 'UnityEngine.Animator'},
-                {'type': 'Uncle.CharacterVehicleController'}, {'type': 'Uncle.PlayerCuttableFenceController'}, {'type': 'Uncle.EntityCombatController', 'fields': {'weapons': [{'$ref': 'Explosives'}]}}],
-                'children': [{'name': 'Explosives', 'components': [{'type': 'Uncle.ExplosivesManager', 'fields': {'id': 4, 'supportsCombatStance': false}},
-                {'type': 'Uncle.ExplosivesMagazine', 'fields': {'clip': {'type': 'Explosives', 'capacity': 2, 'amount': 2}}}]}]}").GetComponent<Entity>();
         }
     }
 }

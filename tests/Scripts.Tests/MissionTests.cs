@@ -52,7 +52,7 @@ namespace Scripts.Tests
         [Fact]
         public void MissionInfoFollowsTheCurrentMission()
         {
-            var player = Player();
+            var player = FlowTests.Player();
             new GameObject("Missions").AddComponent<MissionSystem>();
             EngineHost.Step(0.02f);
             var info = new GameObject("Info").AddComponent<MissionInfo>();
@@ -72,7 +72,7 @@ namespace Scripts.Tests
             var tracker = Get<MissionTracker>();
             tracker.Begin();
             var enemy = Spawn(@"{'name': 'Enemy', 'components': [{'type': 'Sticky.Utils.Entity', 'fields': {'tags': ['Enemy']}}]}");
-            GlobalEvents.Invoke(new EntityDiedEvent(new DamageInfo(Player(), enemy.GetComponent<Entity>(), DamageType.Projectile, 100)));
+            GlobalEvents.Invoke(new EntityDiedEvent(new DamageInfo(FlowTests.Player(), enemy.GetComponent<Entity>(), DamageType.Projectile, 100)));
             tracker.Complete(SerializedMissionLibrary.Instance.Missions[3]);
             var screen = Spawn(@"{'name': 'Score', 'components': [{'type': 'Uncle.MissionScoreDisplayer', 'fields': {'totalScoreField': {'$ref': 'Total'},
                 'subscoreEntry': {'$ref': 'Rows/Row'}, 'subscoreTitleMapping': [{'subscoreID': 'mission', 'localizationSheet': 'Score', 'localizationKey': 'mission'},
@@ -121,7 +121,7 @@ namespace Scripts.Tests
             var events = new List<object>();
             GlobalEvents.Subscribe<ObjectCollectedEvent>(e => events.Add(e.Object));
             GlobalEvents.Subscribe<EntityInPlaceEvent>(e => events.Add(e.Entity));
-            var player = Player();
+            var player = FlowTests.Player();
             var intel = new GameObject("Intel");
             intel.transform.position = new Vector3(5, 0, 0);
             var deliverable = new MarkAsDeliverable();
@@ -166,11 +166,6 @@ namespace Scripts.Tests
         private static MissionBriefingData Briefing(string json)
         {
             return JSON.ToObject<MissionBriefingData>(json.Replace('\'', '"'));
-        }
-
-        private static Entity Player()
-        {
-            return ((GameObject)Object.Instantiate(Resources.Load("Characters/SoloCharacter"))).GetComponent<Entity>();
         }
 
         private static Route Route(Vector3 last)

@@ -18,7 +18,8 @@ namespace Scripts.Tests
                 'density': 1, 'lowEndDensity': 1, 'targetCount': 1, 'spawnRadius': 40, 'removeRadius': 30}}");
             var route = Spawn(@"{'name': 'Route', 'components': [{'type': 'Uncle.Route', 'fields': {'configuration': {'$asset': '" + config + @"'}}}],
                 'children': [{'name': 'A'}, {'name': 'B', 'position': [10, 0, 0]}]}");
-            var player = (GameObject)Object.Instantiate(Resources.Load<GameObject>("Characters/SoloCharacter"), new Vector3(0, 0, 21), Quaternion.identity);
+            var player = FlowTests.Player();
+            player.transform.position = new Vector3(0, 0, 21);
 
             EngineHost.Run(0.1f);
             Assert.Empty(Object.FindObjectsOfType<MinimapMarker>());
@@ -43,9 +44,9 @@ namespace Scripts.Tests
         public void ParkedCarComesBackOnceItsSpotIsOutOfTheCamerasReach()
         {
             var camera = StartGame();
-            var car = ParkedCar();
+            ParkedCar();
 
-            car.Damage(DamageType.Explosion, 100);
+            Spawn(@"{'name': 'Blast', 'position': [0, 0, 8], 'components': [{'type': 'Uncle.Explosion', 'fields': {'centerDamage': 60, 'edgeDamage': 60}}]}");
             EngineHost.Run(7f);
             Assert.Null(Object.FindObjectOfType<StaticVehicle>());
             camera.transform.position = new Vector3(0, 0, -55);

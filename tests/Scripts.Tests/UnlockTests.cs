@@ -110,7 +110,6 @@ namespace Scripts.Tests
             car.AddComponent<BoxCollider>().isTrigger = true;
             car.SetActive(true);
             var player = FlowTests.Player();
-            player.gameObject.AddComponent<SphereCollider>();
 
             Visit(player);
             Assert.False(door.activeSelf);
@@ -126,9 +125,7 @@ namespace Scripts.Tests
         [Fact]
         public void UnlockedWeaponCanBeEquippedAndComesWithAmmo()
         {
-            var player = FlowTests.Player();
-            var inventory = player.gameObject.AddComponent<Inventory>();
-            FlowTests.Set(inventory, "ammunition", new List<AmmoContainer> { new AmmoContainer(AmmoType.MachineGunAmmo) });
+            var inventory = FlowTests.Player().GetComponent<Inventory>();
             var rack = Inactive("Rack");
             var weapon = rack.AddComponent<Firearm>();
             FlowTests.Set(weapon, "id", 2);
