@@ -62,7 +62,7 @@ namespace Scripts.Tests
         [Fact]
         public void MissionInfoFollowsTheCurrentMission()
         {
-            var player = Player();
+            var player = FlowTests.Player();
             new GameObject("Missions").AddComponent<MissionSystem>();
             EngineHost.Step(0.02f);
             var info = new GameObject("Info").AddComponent<MissionInfo>();
@@ -79,7 +79,7 @@ namespace Scripts.Tests
         [Fact]
         public void ScoreScreenFillsOneRowPerSubscoreHalfASecondApartThenShowsTheTotal()
         {
-            var player = Player();
+            var player = FlowTests.Player();
             new GameObject("Missions").AddComponent<MissionSystem>();
             EngineHost.Step(0.02f);
             var enemy = Spawn(@"{'name': 'Enemy', 'components': [{'type': 'Sticky.Utils.Entity', 'fields': {'tags': ['Enemy']}}]}");
@@ -133,7 +133,7 @@ namespace Scripts.Tests
             var events = new List<object>();
             GlobalEvents.Subscribe<ObjectCollectedEvent>(e => events.Add(e.Object));
             GlobalEvents.Subscribe<EntityInPlaceEvent>(e => events.Add(e.Entity));
-            var player = Player();
+            var player = FlowTests.Player();
             var intel = new GameObject("Intel");
             intel.transform.position = new Vector3(5, 0, 0);
             var deliverable = new MarkAsDeliverable();
@@ -190,11 +190,6 @@ namespace Scripts.Tests
         private static MissionBriefingData Briefing(string json)
         {
             return JSON.ToObject<MissionBriefingData>(json.Replace('\'', '"'));
-        }
-
-        private static Entity Player()
-        {
-            return ((GameObject)Object.Instantiate(Resources.Load("Characters/SoloCharacter"))).GetComponent<Entity>();
         }
 
         private static Route Route(Vector3 last)
