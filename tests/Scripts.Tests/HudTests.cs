@@ -167,6 +167,12 @@ namespace Scripts.Tests
             EngineHost.Step(0.02f);
             Assert.False(place.Validate());
             Assert.True(detonate.Validate());
+            MainCamera();
+            combat.StopUseWeapon();
+            combat.StartUseWeapon();
+            EngineHost.Step(0.02f);
+            Assert.False(detonate.Validate());
+            Assert.NotNull(Object.FindObjectOfType<Explosion>());
         }
 
         [Fact]
