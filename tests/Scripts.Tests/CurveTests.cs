@@ -76,6 +76,20 @@ namespace Scripts.Tests
         }
 
         [Fact]
+        public void PointsAddedToAnEmptyCurveStartAtTheObjectAlongItsForward()
+        {
+            var curve = MakeCurve(new Vector3(5, 0, 0), Quaternion.Euler(0, 90, 0), Vector3.zero);
+            curve.points.Clear();
+
+            curve.AddAfter(null);
+            curve.AddAfter(null);
+
+            Near(new Vector3(5, 0, 0), curve.Evaluate(0));
+            Near(new Vector3(15, 0, 0), curve.Evaluate(1));
+            Near(Vector3.right, curve.Derivative(0).normalized);
+        }
+
+        [Fact]
         public void LineClampsTheClosestPointButNotItsTime()
         {
             var line = new Line(Vector3.zero, new Vector3(10, 0, 0));

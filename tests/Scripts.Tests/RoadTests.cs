@@ -90,6 +90,16 @@ namespace Scripts.Tests
         }
 
         [Fact]
+        public void AnOpenRoadHasNoRouteBackToItsStart()
+        {
+            var road = BuildLoop();
+            road.points[3].segmentB = road.points[0].segmentA = null;
+            road.segments.RemoveAt(3);
+
+            Assert.Empty(road.GetSingleCurve(corners[0], true));
+        }
+
+        [Fact]
         public void DeletingANodeTakesItsSegmentsAndDeadLinksAreCleared()
         {
             var road = BuildLoop();

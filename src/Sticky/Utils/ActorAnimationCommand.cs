@@ -38,11 +38,12 @@ namespace Sticky.Utils
 
         public void StartActing()
         {
+            string clipName = Clip != null ? Clip.name : ClipName;
             var animators = AnimatorsParent.GetComponentsInChildren<Animation>(true);
             for (int i = 0; i < animators.Length; i++)
             {
-                // Only Animation components that already have a state named after Clip play.
-                if (animators[i].animation[Clip.name])
+                // Animation components play when Clip can be added to them or they already have the clip.
+                if (Clip != null || animators[i].animation[clipName])
                 {
                     PlayAnimation(animators[i]);
                 }
@@ -52,9 +53,9 @@ namespace Sticky.Utils
             {
                 // Only Animators whose layer-0 current state has the clip's name restart, at
                 // normalized time 0.
-                if (legacyAnimators[i].GetCurrentAnimatorStateInfo(0).IsName(Clip.name))
+                if (legacyAnimators[i].GetCurrentAnimatorStateInfo(0).IsName(clipName))
                 {
-                    legacyAnimators[i].Play(Clip.name, 0, 0);
+                    legacyAnimators[i].Play(clipName, 0, 0);
                 }
             }
         }

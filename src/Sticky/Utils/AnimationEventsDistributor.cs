@@ -22,7 +22,11 @@ namespace Sticky.Utils {
 
         void Awake() {   
             foreach (var desc in entries) {
-                indexed.Add(desc.identifier, desc.forwardTo);
+                if (indexed.ContainsKey(desc.identifier)) {
+                    Add(desc);
+                } else {
+                    indexed.Add(desc.identifier, desc.forwardTo);
+                }
             }
         }
 

@@ -174,8 +174,8 @@ namespace Sticky.Utils.Curves
             if (from == null && points.Count > 0) from = points[points.Count - 1];
             if (from == null)
             {
-                pos = trans.position;
-                dir = trans.forward;
+                pos = Vector3.zero;
+                dir = Vector3.forward;
             }
             else
             {

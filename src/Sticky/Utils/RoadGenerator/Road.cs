@@ -136,6 +136,8 @@ namespace Sticky.Utils.RoadGenerator
 		
 		// This parses the entire road circuit.
 		private bool FindCircuit(MeshSegment ms, ConnectionPoint start, List<ConnectionPoint> visited, List<ICurve> curves, bool left, bool first) {
+			if(ms == null)
+				return false;
 			ConnectionPoint v = visited[visited.Count-1];
 			
 			int idx = ms.connections.IndexOf(v);
