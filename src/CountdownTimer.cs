@@ -30,11 +30,13 @@ public class CountdownTimer : MonoBehaviour, ICommunicant, IInteractive {
 
     public virtual void EnableInteraction()
     {
+        IsInteractive = true;
         countDownTimer = new Timer(3, true);
     }
 
     public virtual void DisableInteraction()
     {
+        IsInteractive = false;
         countDownTimer = new Timer(3, false);
     }
 

@@ -5,7 +5,7 @@ using UnityEngine;
 /// <summary>
 /// Socket API Response Object
 /// </summary>
-public class ResponseObject : MonoBehaviour {
+public class ResponseObject {
 	public enum ResponseCode {
 		SUCCESS = 1,
 		INVALID_PARAMETERS = -1,

@@ -20,7 +20,6 @@ namespace Uncle
             if (unlockable.CheckIfUnlocked())
             {
                 blockade.SetActive(false);
-                enabled = false;
             }
             else
             {
@@ -64,7 +63,6 @@ namespace Uncle
             if (unlockable.CheckIfUnlocked())
             {
                 blockade.SetActive(false);
-                enabled = false;
             }
             else
             {
@@ -79,7 +77,6 @@ namespace Uncle
             if (blockade != null)
             {
                 blockade.SetActive(false);
-                enabled = false;
             }
         }
     }

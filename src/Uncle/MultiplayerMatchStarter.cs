@@ -69,6 +69,9 @@ namespace Uncle
 				OnConnectedToMaster();
 			}
 
+			if (coroutineService.HasContext(this))
+				coroutineService.StopContext(this);
+
 			coroutineService.StartCoroutine(TimeoutRoutine(), this);
 		}
 

@@ -130,7 +130,7 @@ namespace Uncle
 				yield return null;
 			}
 
-            notification.Close(false);
+            CleanUp();
         }
     }
 }

@@ -58,11 +58,11 @@ namespace Uncle
 
         public virtual void Unlock()
         {
+            IsUnlocked = true;
             if (UnlockEvent != null)
             {
                 UnlockEvent(this);
             }
-            IsUnlocked = true;
         }
 
         public virtual void Lock()

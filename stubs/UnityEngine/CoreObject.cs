@@ -26,7 +26,7 @@ namespace UnityEngine
 
 		public override int GetHashCode() => this.instanceId;
 
-		private static bool IsNull(Object o) => ReferenceEquals(o, null) || o.EngineDestroyed;
+		private static bool IsNull(Object o) => ReferenceEquals(o, null) || o.EngineDestroyed || o is Component c && ReferenceEquals(c.gameObject, null);
 
 		public static implicit operator bool(Object o) => !IsNull(o);
 

@@ -187,6 +187,19 @@ namespace Scripts.Tests
             Assert.Null(Object.FindObjectOfType<Text>());
         }
 
+        [Fact]
+        public void EscapingTargetAlreadyAtItsDestinationBoardsWithoutANotice()
+        {
+            Spawn(@"{'name': 'Car', 'position': [0, 0, 21], 'components': [{'type': 'Uncle.InteractiveVehicle'}], 'children': [{'name': 'Door', 'components': [{'type': 'Uncle.VehicleDoor'}]}]}");
+            var target = Spawn(@"{'name': 'Target', 'position': [0, 0, 20], 'components': [{'type': 'Sticky.Utils.Entity', 'fields': {'tags': ['Enemy']}}, {'type': 'AI.Characteristics'}, {'type': 'Uncle.CharacterVehicleController'}]}");
+            new PassTargetDestination().Apply(target, Route(new Vector3(0, 0, 20)));
+
+            EngineHost.Run(2f);
+
+            Assert.Equal(CharacterVehicleController.State.Seated, target.GetComponent<CharacterVehicleController>().CurrentState);
+            Assert.Null(Object.FindObjectOfType<Text>());
+        }
+
         private static MissionBriefingData Briefing(string json)
         {
             return JSON.ToObject<MissionBriefingData>(json.Replace('\'', '"'));

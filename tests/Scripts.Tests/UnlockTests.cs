@@ -97,6 +97,27 @@ namespace Scripts.Tests
         }
 
         [Fact]
+        public void UnlockedAreaIsBlockedAgainInMultiplayer()
+        {
+            new GameObject("Missions").AddComponent<MissionSystem>();
+            FlowTests.Spawner();
+            new GameObject("Flow").AddComponent<FlowLayerStack>().PushLayer(FlowTests.Layer("Game", new FlowAction[] { new StartGameAction() }));
+            Get<UnlockableService>().Activate(UnlockableItem.Harbor);
+            var blockade = new GameObject("Blockade");
+            var area = Inactive("Area");
+            var unlocker = area.AddComponent<AreaUnlocker>();
+            FlowTests.Set(unlocker, "unlockable", Asset("Harbor"));
+            FlowTests.Set(unlocker, "blockade", blockade);
+            area.SetActive(true);
+            Assert.False(blockade.activeSelf);
+            EngineHost.Run(1.2f);
+
+            Get<GameService>().ChangeMode(GameService.Mode.MultiPlayer);
+
+            Assert.True(blockade.activeSelf);
+        }
+
+        [Fact]
         public void LockedVehicleOpensOnlyOnceItsCodeWasFound()
         {
             var found = new List<UnlockableItem>();
@@ -182,6 +203,24 @@ namespace Scripts.Tests
             toggle.isOn = false;
 
             Assert.False(Get<UnlockableService>().IsEnabled(UnlockableItem.BlackSuits));
+        }
+
+        [Fact]
+        public void MenuRowShowsAnItemUnlockedByItsCondition()
+        {
+            var row = Inactive("Row");
+            row.AddComponent<Image>();
+            var unlocked = new GameObject("Unlocked");
+            var enabler = row.AddComponent<UnlockableUIEnabler>();
+            FlowTests.Set(enabler, "unlockContainer", unlocked);
+            FlowTests.Set(enabler, "lockedContainer", new GameObject("Locked"));
+            FlowTests.Set(enabler, "unlockableAsset", Asset("Harbor"));
+            FlowTests.Set(enabler, "unlockIcon", new GameObject("Icon").AddComponent<Image>());
+            row.SetActive(true);
+
+            Asset("Harbor").Unlock();
+
+            Assert.True(unlocked.activeSelf);
         }
 
         private static FlowLayerStack EnterCode(string code)

@@ -95,6 +95,7 @@ namespace Scripts.Tests
             var response = ResponseObject.Create(new Hashtable { { "code", "-2" }, { "message", "login" }, { "data", data } });
             AxisSet turned = new AxisSet(Vector3.right, Vector3.up, Vector3.forward).Multiply(Quaternion.Euler(0, 90, 0));
 
+            Assert.True(response != null);
             Assert.Equal(ResponseObject.ResponseCode.NOT_LOGGED_IN, response.code);
             Assert.Equal("login", response.message);
             Assert.Same(data, response.data);
