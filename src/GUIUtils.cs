@@ -10,7 +10,7 @@ public static class GUIUtils {
     Color prevColor = GUI.color;
     GUI.color = new Color(background.r, background.g, background.b, prevColor.a * background.a);
     GUI.DrawTexture(r, Sticky.Utils.Imaging.blankTexture);
-    GUI.color = new Color(foreground.r, foreground.g, foreground.b, GUI.color.a * foreground.a);
+    GUI.color = new Color(foreground.r, foreground.g, foreground.b, prevColor.a * foreground.a);
     if (direction == Direction.Horizontal) {
       GUI.DrawTexture(new Rect(r.x, r.y, r.width * Mathf.Clamp01(progress), r.height), Sticky.Utils.Imaging.blankTexture);
     }

@@ -38,6 +38,11 @@ namespace Uncle
             gameService.GameModeSwitchedEvent -= SwitchGameState;
         }
 
+        protected void OnDestroy()
+        {
+            unlockable.UnlockEvent -= OnUnlockEvent;
+        }
+
         void SwitchGameState(GameService.Mode mode)
         {
             if (mode == GameService.Mode.MultiPlayer)

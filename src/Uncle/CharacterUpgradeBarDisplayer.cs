@@ -1,7 +1,7 @@
 /*
  * Sizes a fill bar's height to a character's normalized level for one upgrade type, as a share of
- * the bounds height. Initialize sets the height at once, then re-applies it every frame until a
- * positive height sticks, and may subscribe to skill point events. A matching event either snaps
+ * the bounds height. Initialize sets the height at once, then re-applies it every frame until the
+ * bounds have a positive height, and may subscribe to skill point events. A matching event either snaps
  * the bar or eases it to the new height; Animate and DoAnimate share the start, the target and two
  * flags, so an event during an animation restarts the running coroutine instead of starting
  * another.
@@ -62,7 +62,7 @@ namespace Uncle
 				this.filling.sizeDelta = this.GetBarSize();
 				this.currentSizeDelta = this.filling.sizeDelta;
 
-				if (this.currentSizeDelta.y > 0)
+				if (this.bounds.rect.height > 0)
 				{
 					this.filling.sizeDelta = this.GetBarSize();
 					this.currentSizeDelta = this.filling.sizeDelta;

@@ -34,9 +34,13 @@ namespace Uncle
 		{
 			base.OnDeactivate();
 
+			CoroutineService.StopContextStatic(this);
 			GlobalEvents.Unsubscribe<EntityDiedEvent>(OnEntityDiedEvent);
-			missionSystem.Events.Unsubscribe<MissionFinishedEvent>(OnMissionFinishedEvent);
-			missionSystem.Events.Unsubscribe<MissionResetEvent>(OnMissionResetEvent);
+			if (missionSystem)
+			{
+				missionSystem.Events.Unsubscribe<MissionFinishedEvent>(OnMissionFinishedEvent);
+				missionSystem.Events.Unsubscribe<MissionResetEvent>(OnMissionResetEvent);
+			}
 		}
 
 		private IEnumerator GetMissionSystem()

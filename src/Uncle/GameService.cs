@@ -250,6 +250,7 @@ namespace Uncle
             lastFrame = Time.frameCount;
 
 			base.Stop();
+            coroutineService.StopContext(this);
 
             GameStopped();
 

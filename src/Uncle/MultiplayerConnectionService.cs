@@ -130,7 +130,7 @@ namespace Uncle
                 yield return null;
             }
             if (!IsConnected)
-                this.OnDisconnectedFromPhoton();
+                PhotonNetwork.Disconnect();
         }
 
         private IEnumerator UpdateRoutine()

@@ -74,6 +74,7 @@ namespace Uncle
         {
             foreach (IUnlockCondition unlockCondition in UnlockConditions)
             {
+                unlockCondition.ConditionIsMet -= OnConditionMet;
                 unlockCondition.ConditionIsMet += OnConditionMet;
             }
         }
@@ -81,7 +82,10 @@ namespace Uncle
         protected virtual void OnConditionMet(IUnlockCondition condition)
         {
             Unlock();
-            condition.ConditionIsMet -= OnConditionMet;
+            foreach (IUnlockCondition unlockCondition in UnlockConditions)
+            {
+                unlockCondition.ConditionIsMet -= OnConditionMet;
+            }
         }
     }
 }

@@ -63,6 +63,7 @@ namespace Uncle
 
                 if (toggle != null)
                 {
+                    toggle.onValueChanged.RemoveListener(OnToggleChanged);
                     toggle.onValueChanged.AddListener(OnToggleChanged);
                 }
             }

@@ -30,6 +30,14 @@ namespace Uncle
             }
         }
 
+        protected void OnDestroy()
+        {
+            foreach (WeaponUnlockIdentifier identifier in unlockables)
+            {
+                identifier.unlockable.UnlockEvent -= OnWeaponUnlocked;
+            }
+        }
+
         void OnWeaponUnlocked(IUnlockable unlockable)
         {
             foreach (WeaponUnlockIdentifier identifier in unlockables)
