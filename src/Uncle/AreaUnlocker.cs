@@ -20,7 +20,6 @@ namespace Uncle
             if (unlockable.CheckIfUnlocked())
             {
                 blockade.SetActive(false);
-                enabled = false;
             }
             else
             {
@@ -37,6 +36,11 @@ namespace Uncle
         protected void OnDisable()
         {
             gameService.GameModeSwitchedEvent -= SwitchGameState;
+        }
+
+        protected void OnDestroy()
+        {
+            unlockable.UnlockEvent -= OnUnlockEvent;
         }
 
         void SwitchGameState(GameService.Mode mode)
@@ -64,7 +68,6 @@ namespace Uncle
             if (unlockable.CheckIfUnlocked())
             {
                 blockade.SetActive(false);
-                enabled = false;
             }
             else
             {
@@ -79,7 +82,6 @@ namespace Uncle
             if (blockade != null)
             {
                 blockade.SetActive(false);
-                enabled = false;
             }
         }
     }
