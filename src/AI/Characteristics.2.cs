@@ -46,7 +46,7 @@ namespace AI
 
 		public T GetObject<T>(string key)
 		{
-			return GetObjectFromCollection<T>(key, objects);
+			return GetObjectFromCollection<object>(key, objects) is T value ? value : default(T);
 		}
 
 		public void AddFloat(string key, float value)

@@ -72,7 +72,7 @@ namespace Uncle {
                     var suspicionController = entity.GetComponentInChildren<SuspicionController>();
                     if(suspicionController == null) {
                         Debug.LogWarning("[AIInfo] Did not find SuspicionController on Enemy.");
-                        return;
+                        continue;
                     }
 
                     suspicionControllers.Add(entity, suspicionController);

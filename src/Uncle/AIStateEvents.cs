@@ -21,7 +21,13 @@ namespace Uncle {
         }
     }
 
-    public class AIArrivedAtCheckLocationEvent : IGlobalEvent { }
+    public class AIArrivedAtCheckLocationEvent : IGlobalEvent {
+        public readonly Entity Entity;
+
+        public AIArrivedAtCheckLocationEvent(Entity entity) {
+            Entity = entity;
+        }
+    }
 
     public class AIStartInspectingEvent : IGlobalEvent {
         public readonly Entity Entity;

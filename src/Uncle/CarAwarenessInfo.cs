@@ -31,6 +31,10 @@ namespace Uncle {
         protected void OnEnable() {
             this.owner.Events.Subscribe<NoticedDetectableEvent>(OnNoticedDetectableEvent);
             this.owner.Events.Subscribe<LostDetectableEvent>(OnLostDetectableEvent);
+            foreach ( Detectable detectable in this.trackedCars.ToArray() ) {
+                this.trackedCars.Remove(detectable);
+                StartCoroutine("MonitorCarMovement", detectable);
+            }
         }
 
         protected void OnDisable() {

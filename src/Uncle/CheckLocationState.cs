@@ -37,7 +37,7 @@ namespace Uncle
 
 		private void OnArrivedAtPositionEvent(ArrivedAtPositionEvent e)
 		{
-			GlobalEvents.Invoke(new AIArrivedAtCheckLocationEvent());
+			GlobalEvents.Invoke(new AIArrivedAtCheckLocationEvent(entity));
 		}
 	}
 }

@@ -61,7 +61,7 @@ namespace Uncle {
             Vector3 hostilePosition = hostileEntity.transform.position;
             Vector3 forwardVector = trans.forward; //  Get forward vector of player
             Vector3 heading = hostilePosition - trans.position; // Get heading to player
-            heading.FlattenY();
+            heading = heading.FlattenY();
 
             Vector3 dirToHostile = heading.normalized; // Directional vector to player
 

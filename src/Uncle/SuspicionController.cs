@@ -118,7 +118,7 @@ namespace Uncle {
 
                 float suspicionValue = (detectionValue * Time.deltaTime) / SUSPICION_TIME;
                 float alertnessValue = (detectionValue * Time.deltaTime) / ALERTNESS_TIME;
-                newSuspicion = suspicionValue > 0f;
+                newSuspicion |= suspicionValue > 0f;
 
                 if ( this.Suspicion < detectionValue ) {
                     this.Suspicion = detectionValue;
@@ -316,6 +316,9 @@ namespace Uncle {
         }
 
         private void OnArrivedAtCheckLocationEvent(AIArrivedAtCheckLocationEvent e) {
+            if ( e.Entity != this.owner ) {
+                return;
+            }
             // clear the suspicion
             this.Suspicion = 0f;
             this.CheckingLocation = false;

@@ -21,7 +21,7 @@ namespace Uncle {
             }
 
             var angle = Vector3.Angle(delta.x0z().normalized, eyePosition.up.x0z().normalized);
-            detectable.Range = distance / viewingRange;
+            detectable.Range = Mathf.Sqrt(distance) / viewingRange;
             detectable.Visibility = 0;
             detectable.LightInfluence = 0;
 

@@ -95,9 +95,10 @@ namespace Uncle {
                     if ( hits.Length <= 0 ) {
                         continue;
                     }
+                    System.Array.Sort(hits, (a, b) => a.distance.CompareTo(b.distance));
                     foreach ( RaycastHit h in hits ) {
                         Entity hitEntity = h.transform.GetComponentInParent<Entity>();
-                        if ( hitEntity != null && hitEntity != this.entity ) {
+                        if ( hitEntity != this.entity ) {
                             hit = h;
                             break;
                         }

@@ -16,6 +16,7 @@ namespace Scripts.Tests
         public void SoldierNoticesArmedPlayerInItsConeNotThroughAWallAndLosesHimBehindIt()
         {
             var soldier = Soldier(Vector3.zero);
+            Object("Arm", new Vector3(0, 1.6f, 0.5f), soldier.gameObject).AddComponent<BoxCollider>().size = Vector3.one * 0.3f;
             var player = Player(new Vector3(0, 0, 8));
             var events = Record(soldier, typeof(NoticedDetectableEvent), typeof(LostDetectableEvent));
             var visuals = soldier.GetComponent<Visuals>();
@@ -125,6 +126,7 @@ namespace Scripts.Tests
         {
             var info = Object("AIInfo", Vector3.zero).AddComponent<AIInfo>();
             info.gameObject.SetActive(true);
+            Add<Entity>(Object("Crate", Vector3.zero), "tags", new[] { "Enemy" }).gameObject.SetActive(true);
             var soldier = Soldier(Vector3.zero, Graph(new Node[] { new State(), new CheckLocationState() }, Link(0, 1, Set(new SuspicionCondition(), "state", 2)), Link(1, 0, new SuspicionCondition())));
             var other = Soldier(new Vector3(-50, 0, 0), Graph(new Node[] { new State(), new MeleeState() }, Link(0, 1, new InspectingInSceneCondition())));
             var player = Player(new Vector3(0, 0, -8));
@@ -134,6 +136,7 @@ namespace Scripts.Tests
             Assert.True(info.HasActiveAIInScene && !info.IsAggressiveEnemyInScene);
 
             AudioPlayer.Blast(ScriptableObject.CreateInstance<AudioAsset>(), new Vector3(0, 0, 5));
+            AudioPlayer.Blast(ScriptableObject.CreateInstance<AudioAsset>(), new Vector3(-50, 0, 5));
             EngineHost.Step(0.02f);
             soldier.GetComponent<Damageable>().TakeDamage(new DamageInfo(player, soldier, DamageType.Projectile, 10));
             EngineHost.Step(0.02f);
@@ -144,6 +147,7 @@ namespace Scripts.Tests
             EngineHost.Run(3f);
             Assert.Equal(new Vector3(0, 0, 5), soldier.transform.position);
             Assert.False(soldier.GetComponent<SuspicionController>().CheckingLocation || info.IsInspectingAIInScene);
+            Assert.True(other.GetComponent<SuspicionController>().CheckingLocation);
             soldier.GetComponent<Damageable>().TakeDamage(new DamageInfo(player, soldier, DamageType.Projectile, 100));
             EngineHost.Step(0.02f);
             Assert.False(info.IsAggressiveEnemyInScene);
@@ -215,6 +219,8 @@ namespace Scripts.Tests
             player.transform.position = new Vector3(-12, 0, 4);
             EngineHost.Step(0.02f);
             Assert.IsType<State>(Active(soldier));
+            player.transform.position = new Vector3(-12, 12, 4);
+            Assert.True(Cover(new Vector3(-12, 0, -1)).IsViableCoverPoint(player));
         }
 
         [Fact]
@@ -376,6 +382,7 @@ namespace Scripts.Tests
             route.SetActive(true);
 
             Assert.Equal(new Vector3(0, 0, 5), soldier.GetComponent<RouteNodePositionProvider>().Target);
+            Assert.Same(route.GetComponent<Route>(), soldier.GetComponent<Characteristics>().GetObject<Route>("Route"));
             EngineHost.Run(0.1f);
             Assert.IsType<MeleeState>(Active(soldier));
             soldier.transform.forward = -Vector3.forward;
