@@ -67,6 +67,8 @@ namespace Uncle
 			GlobalEvents.Unsubscribe<EnterVehicleEvent>(OnEnterVehicleEvent);
 			GlobalEvents.Unsubscribe<ExitVehicleEvent>(OnExitVehicleEvent);
 			StopUseWeapon();
+			InMeleeAttack = false;
+			IsReloading = false;
 		}
 
 		protected void Update()
@@ -308,14 +310,13 @@ namespace Uncle
 
 		public bool StopUseWeapon()
 		{
-			if (EquipedWeapon == null ||
-				!HasWeaponInput)
+			if (!HasWeaponInput)
 			{
 				return false;
 			}
 
 			HasWeaponInput = false;
-			if (EquipedWeapon.InUse)
+			if (EquipedWeapon != null && EquipedWeapon.InUse)
 			{
 				EquipedWeapon.StopUse();
 			}
@@ -361,7 +362,7 @@ namespace Uncle
 		{
 			if (HasMeleeTarget)
 			{
-				if (EquipedWeapon.InUse)
+				if (EquipedWeapon != null && EquipedWeapon.InUse)
 				{
 					StopUseWeapon();
 				}
@@ -397,11 +398,11 @@ namespace Uncle
 
 		private void OnReloadAnimationEvent()
 		{
+			IsReloading = false;
+			animator.SetBool("Reload", false);
 			if (EquipedMagazine != null)
 			{
 				EquipedMagazine.Reload();
-				IsReloading = false;
-				animator.SetBool("Reload", false);
 				var e = new WeaponReloadedEvent(EquipedWeapon);
 				Owner.Events.Invoke(e);
 				GlobalEvents.Invoke(e);
