@@ -83,12 +83,7 @@ namespace Scripts.Tests
         [Fact]
         public void AreaBlockadeOpensWhenItsAreaIsUnlocked()
         {
-            var blockade = new GameObject("Blockade");
-            var area = Inactive("Area");
-            var unlocker = area.AddComponent<AreaUnlocker>();
-            FlowTests.Set(unlocker, "unlockable", Asset("Harbor"));
-            FlowTests.Set(unlocker, "blockade", blockade);
-            area.SetActive(true);
+            var blockade = Area();
             Assert.True(blockade.activeSelf);
 
             Get<UnlockableService>().Activate(UnlockableItem.Harbor);
@@ -103,12 +98,7 @@ namespace Scripts.Tests
             FlowTests.Spawner();
             new GameObject("Flow").AddComponent<FlowLayerStack>().PushLayer(FlowTests.Layer("Game", new FlowAction[] { new StartGameAction() }));
             Get<UnlockableService>().Activate(UnlockableItem.Harbor);
-            var blockade = new GameObject("Blockade");
-            var area = Inactive("Area");
-            var unlocker = area.AddComponent<AreaUnlocker>();
-            FlowTests.Set(unlocker, "unlockable", Asset("Harbor"));
-            FlowTests.Set(unlocker, "blockade", blockade);
-            area.SetActive(true);
+            var blockade = Area();
             Assert.False(blockade.activeSelf);
             EngineHost.Run(1.2f);
 
@@ -221,6 +211,17 @@ namespace Scripts.Tests
             Asset("Harbor").Unlock();
 
             Assert.True(unlocked.activeSelf);
+        }
+
+        private static GameObject Area()
+        {
+            var blockade = new GameObject("Blockade");
+            var area = Inactive("Area");
+            var unlocker = area.AddComponent<AreaUnlocker>();
+            FlowTests.Set(unlocker, "unlockable", Asset("Harbor"));
+            FlowTests.Set(unlocker, "blockade", blockade);
+            area.SetActive(true);
+            return blockade;
         }
 
         private static FlowLayerStack EnterCode(string code)
