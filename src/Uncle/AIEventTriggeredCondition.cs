@@ -6,7 +6,6 @@ using UnityEngine;
 using AI;
 using Sticky.Utils;
 using Sticky.Utils.Nodes;
-using System;
 
 namespace Uncle {
 	[Classification("AI")]
@@ -23,12 +22,10 @@ namespace Uncle {
 			}
 		}
 
-		public override void RegisterEvents (Sticky.Utils.IEventDispatcher events)
+		public override void RegisterEvents (IEventDispatcher events)
 		{
 			base.RegisterEvents (events);
-			// The cast turns the serialized dropdown selection into the runtime Type that the
-			// subscription is keyed on.
-			eventSystem.SubscribeToType ((Type)type, OnEvent);
+			eventSystem.SubscribeToType (type, OnEvent);
 		}
 
 		public override void OnLinkUsed ()

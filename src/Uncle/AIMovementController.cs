@@ -143,7 +143,7 @@ namespace Uncle
 
         public void MoveTo(Vector3 position, MovementType movementType = MovementType.Walk)
         {
-            this.MovementSpeed = (int)movementType == (int)MovementType.Walk ? this.walkSpeed : this.runSpeed;
+            this.MovementSpeed = movementType == MovementType.Walk ? this.walkSpeed : this.runSpeed;
 
             this.navMeshAgent.Stop();
             this.Navigating = true;

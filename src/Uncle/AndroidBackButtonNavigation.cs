@@ -35,7 +35,7 @@ namespace Uncle
 			else if (behaviour == Behaviour.Event)
 			{
 				var paramPlug = Reflect.Instantiate(eventToSend.ToString(), new object[0]);
-				dispatcher.Invoke((System.Type)eventToSend, paramPlug);
+				dispatcher.Invoke(eventToSend, paramPlug);
 			}
 		}
 

@@ -62,7 +62,7 @@ namespace Uncle
 		{
 			if (Physics.Raycast(viewRay, out var hitInfo, Mathf.Infinity, visibilityMask.LayerMask.value))
 			{
-				if (!targetOfInterest || targetProvider.IsPotentialTarget(hitInfo.collider.GetComponentInParent<Sticky.Utils.Entity>()))
+				if (!targetOfInterest || targetProvider.IsPotentialTarget(hitInfo.collider.GetComponentInParent<Entity>()))
 				{
 					return hitInfo.point;
 				}

@@ -12,8 +12,7 @@ namespace Uncle
         {
             get
             {
-                var hasTarget = this.nearestViableCoverProvider.Target.HasValue;
-                return hasTarget;
+                return this.nearestViableCoverProvider.Target.HasValue;
             }
         }
 

@@ -44,7 +44,7 @@ namespace Uncle
 
 				if (damage > DAMAGE_THRESHOLD)
 				{
-					var source = gameObject.GetComponentInParents<Sticky.Utils.Entity>(arg => arg.GetComponent<Sticky.Utils.Entity>() != null);
+					var source = gameObject.GetComponentInParents<Entity>(arg => arg.GetComponent<Entity>() != null);
 					var info = new DamageInfo(source, damageable.Owner, DamageType.Impact, damageCurve.Evaluate(velocity), other.transform.position, Vector3.up);
 					damageable.TakeDamage(info);
 				}
