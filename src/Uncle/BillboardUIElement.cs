@@ -29,7 +29,7 @@ namespace Uncle
 			{
 				// The squared distance is compared with 50 * 50 = 2500, so elements within 50
 				// units of the camera count as active.
-				bool active = Vector3.SqrMagnitude(transform.position - cameraTransform.position) < UPDATE_DISTANCE * 50;
+				bool active = Vector3.SqrMagnitude(transform.position - cameraTransform.position) < UPDATE_DISTANCE * UPDATE_DISTANCE;
 
 				if (active)
 				{

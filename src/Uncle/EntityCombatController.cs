@@ -332,7 +332,7 @@ namespace Uncle
 				IsReloading = true;
 				animator.SetBool("Reload", true);
 
-				if (EquipedWeapon.Id == 4)
+				if (EquipedWeapon.Id == WeaponTypes.EXPLOSIVES)
 				{
 					OnReloadAnimationEvent();
 				}
