@@ -21,8 +21,8 @@ namespace Uncle
 					return null;
 				}
 
-				var visual = suspicionController.DetectableOfInterest;
-				var sightDetails = visuals.Raycaster.GetSightDetails(visual, lineOfFireLayerMask);
+				var detectable = suspicionController.DetectableOfInterest;
+				var sightDetails = visuals.Raycaster.GetSightDetails(detectable, lineOfFireLayerMask);
 				return sightDetails.VisiblePoints.Count <= 0 ? null : sightDetails.VisiblePoints[0];
 			}
 		}
