@@ -1,8 +1,5 @@
 using Sticky.Utils;
-using Sticky.Utils.Nodes;
 using UnityEngine;
-using UnityEngine.AI;
-using UnityEngine.EventSystems;
 
 namespace Uncle {
     public class MoveEvent : IGlobalEvent {

@@ -1,5 +1,4 @@
 using Sticky.Utils;
-using Uncle;
 using UnityEngine;
 
 namespace Uncle

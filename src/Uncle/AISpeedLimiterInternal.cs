@@ -2,7 +2,6 @@
  * Passes this object's trigger enter and exit to an AISpeedLimiter, so the trigger collider can
  * sit on a different object.
  */
-using Sticky.Utils.Services;
 using UnityEngine;
 
 namespace Uncle

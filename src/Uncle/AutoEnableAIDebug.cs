@@ -1,7 +1,6 @@
 using Sticky.Utils;
 using Sticky.Utils.InputEventSystem;
 using UnityEngine;
-using UnityEngine.UI;
 
 namespace Uncle {
     public class AutoEnableAIDebug : MonoBehaviour {

@@ -4,7 +4,6 @@
  * frame later. The first answer removes both subscriptions, optionally pops a layer, and
  * dispatches the configured event.
  */
-using System;
 using System.Collections;
 
 using UnityEngine;

@@ -2,7 +2,6 @@
  * Holds serialized data for one character and keeps its assets only as path strings, turning them
  * into loaded objects through Resources.Load each time a getter is called.
  */
-using System;
 using Sticky.Utils;
 using UnityEngine;
 using Object = UnityEngine.Object;

@@ -6,7 +6,6 @@
  * flags, so an event during an animation restarts the running coroutine instead of starting
  * another.
  */
-using System;
 using System.Collections;
 using Sticky.Utils;
 using Sticky.Utils.Services;

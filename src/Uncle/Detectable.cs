@@ -1,5 +1,4 @@
 using Sticky.Utils;
-using System;
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -1,6 +1,5 @@
 using Sticky.Utils;
 using System.Collections.Generic;
-using UnityEngine;
 
 namespace Uncle {
     public class DetectableLookup : Lookup<Detectable> {

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using Sticky.Utils;
-using Sticky.Utils.Services;
 using Sticky.Utils.Swizzle;
 
 namespace Uncle
