@@ -1,6 +1,5 @@
 using Sticky.Utils;
 using UnityEngine;
-using UnityEngine.Events;
 
 namespace Uncle
 {

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Sticky.Utils;
 using UnityEngine;
 
 namespace Uncle

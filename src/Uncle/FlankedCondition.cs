@@ -1,5 +1,3 @@
-using Sticky.Utils;
-using UnityEngine;
 using Nodes = Sticky.Utils.Nodes;
 
 namespace Uncle

@@ -1,4 +1,3 @@
-using Sticky.Utils;
 using Sticky.Utils.Services;
 using UnityEngine;
 

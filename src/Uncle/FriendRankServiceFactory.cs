@@ -1,4 +1,3 @@
-using UnityEngine;
 using Sticky.Utils;
 using UserData;
 using Sticky.Utils.Services;

@@ -2,7 +2,6 @@ using System.Collections;
 using Sticky.Utils;
 using Sticky.Utils.Flow;
 using UnityEngine;
-using System;
 
 namespace Uncle
 {

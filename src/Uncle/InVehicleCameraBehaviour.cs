@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.Serialization;
 using System;
 using Sticky.Utils;
-using Options;
 
 namespace Uncle
 {

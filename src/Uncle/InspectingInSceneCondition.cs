@@ -1,4 +1,3 @@
-using UnityEngine;
 using Sticky.Utils;
 using Nodes = Sticky.Utils.Nodes;
 

@@ -6,8 +6,6 @@
  */
 using UnityEngine;
 using System.Collections;
-using System.Collections.Generic;
-using System;
 using Sticky.Utils;
 
 namespace Uncle

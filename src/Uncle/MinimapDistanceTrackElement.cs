@@ -6,13 +6,10 @@
  * local player if needed, copies the marker's visibility onto the text, and recomputes position
  * and distance.
  */
-using System;
-using System.Text;
 using Sticky.Utils;
 using Sticky.Utils.Localization;
 using Sticky.Utils.Swizzle;
 using UnityEngine;
-using UnityEngine.UI;
 
 namespace Uncle
 {

@@ -1,6 +1,4 @@
-using System;
 using UnityEngine;
-using Sticky.Utils;
 
 namespace Uncle
 {

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Sticky.Utils;
 using Sticky.Utils.SLinq;
 using Sticky.Utils.Services;
 using UnityEngine;

@@ -1,6 +1,4 @@
-using Sticky.Utils;
 using Sticky.Utils.Services;
-using UnityEngine;
 
 namespace Uncle
 {

@@ -1,6 +1,5 @@
 using Sticky.Utils;
 using Sticky.Utils.Services;
-using Sticky.Utils.Timing;
 using Sticky.Utils.Version;
 using System;
 using System.Collections;

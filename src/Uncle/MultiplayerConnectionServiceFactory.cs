@@ -1,10 +1,6 @@
-using ExitGames.Client.Photon;
 using Sticky.Utils;
 using Sticky.Utils.Services;
-using Sticky.Utils.Services.Internal;
-using Sticky.Utils.SLinq;
 using Sticky.Utils.Version;
-using UnityEngine;
 
 namespace Uncle
 {
