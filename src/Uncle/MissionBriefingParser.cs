@@ -122,7 +122,7 @@ namespace Uncle
         public static StringItem ParseRecommendedWeapon( MissionBriefingData data )
         {
             var recommendedWeaponService = ServiceLocator.Instance.Get< RecommendedWeaponService >();
-            var ammoType = ( AmmoType )recommendedWeaponService.RecommendedAmmoType.Value;
+            var ammoType = recommendedWeaponService.RecommendedAmmoType.Value;
 
             int overrideValue;
             if ( data.GetInt( "recommendedWeapon", out overrideValue ) )

@@ -56,7 +56,7 @@ namespace Uncle
 
 			// Replaces the running sum with the tracker's own total, so the last figure shown is
 			// TotalScore even if it differs from the sum of the subscores.
-			this.SetTotalScore((int)this.missionTracker.TotalScore);
+			this.SetTotalScore(this.missionTracker.TotalScore);
 		}
 
 		private void SetTotalScore(int totalScore)
