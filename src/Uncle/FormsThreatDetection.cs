@@ -20,9 +20,9 @@ namespace Uncle {
                 return 0f;
             }
 
-            var hasForm = lastCombatController.EquipedWeapon != null && lastCombatController.EquipedWeapon.Id != 0;
+            var hasWeapon = lastCombatController.EquipedWeapon != null && lastCombatController.EquipedWeapon.Id != 0;
             var inRestrictedArea = ServiceLocator.Instance.Get<GameplayAreaService<RestrictedArea>>().GetArea(detectable.Entity.transform.position) != null;
-            var result = hasForm || inRestrictedArea ? 1f : 0f;
+            var result = hasWeapon || inRestrictedArea ? 1f : 0f;
 
             output = result;
 
