@@ -80,12 +80,12 @@ namespace Uncle
 
                 var spawnpointEnumerator = spawnPointService.GetSpawnPoints(matchService.PlayerCount).GetEnumerator();
 
-                foreach (var localPlayer in matchService.Players)
+                foreach (var player in matchService.Players)
                 {
                     spawnpointEnumerator.MoveNext();
                     var spawnPoint = spawnpointEnumerator.Current;
 
-                    networkCommunicator.SendSpawnPlayer(localPlayer.PhotonPlayer, spawnPoint.Position, spawnPoint.Forward);
+                    networkCommunicator.SendSpawnPlayer(player.PhotonPlayer, spawnPoint.Position, spawnPoint.Forward);
                 }
             }
 

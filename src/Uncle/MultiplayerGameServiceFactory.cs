@@ -11,11 +11,11 @@ namespace Uncle
         {
             var gameService = serviceLocator.Get<GameService>();
             var matchService = serviceLocator.Get<MultiplayerMatchService>();
-            var spawnPoingService = serviceLocator.Get<MultiplayerSpawnPointService>();
+            var spawnPointService = serviceLocator.Get<MultiplayerSpawnPointService>();
 
             var carService = serviceLocator.Get<MultiplayerCarManager>();
 
-            return new MultiplayerGameService(gameService, matchService, spawnPoingService, carService);
+            return new MultiplayerGameService(gameService, matchService, spawnPointService, carService);
         }
     }
 }

@@ -90,7 +90,7 @@ namespace Uncle
 
 			this.callbackService.ConnectedToMaster += OnConnectedToMaster;
 			this.callbackService.JoinedRoom += OnJoinedRoom;
-			this.callbackService.PhotonPlayerConnected += OnPlayerConnnected;
+			this.callbackService.PhotonPlayerConnected += OnPlayerConnected;
 
 			this.callbackService.PhotonJoinRoomFailed += OnFailedToCreateOrJoinRoom;
 			this.callbackService.PhotonCreateRoomFailed += OnFailedToCreateOrJoinRoom;
@@ -104,7 +104,7 @@ namespace Uncle
 
 			this.callbackService.ConnectedToMaster -= OnConnectedToMaster;
 			this.callbackService.JoinedRoom -= OnJoinedRoom;
-			this.callbackService.PhotonPlayerConnected -= OnPlayerConnnected;
+			this.callbackService.PhotonPlayerConnected -= OnPlayerConnected;
 
 			this.callbackService.PhotonJoinRoomFailed -= OnFailedToCreateOrJoinRoom;
 			this.callbackService.PhotonCreateRoomFailed -= OnFailedToCreateOrJoinRoom;
@@ -160,7 +160,7 @@ namespace Uncle
 			}
 		}
 
-		private void OnPlayerConnnected (PhotonPlayer player)
+		private void OnPlayerConnected (PhotonPlayer player)
 		{
 			if (this.Busy && PhotonNetwork.room.name == this.requestID)
 			{

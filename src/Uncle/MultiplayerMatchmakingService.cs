@@ -55,12 +55,12 @@ namespace Uncle
 			Debug.Log("[MultiplayerMatchmakingService] Finding random match..");
 			MatchmakingTarget = null;
 
-			MultiplayerPlayer? randomWaitingOpponnent = FindWaitingRandomPlayer();
+			MultiplayerPlayer? randomWaitingOpponent = FindWaitingRandomPlayer();
 
-			if (randomWaitingOpponnent.HasValue)
+			if (randomWaitingOpponent.HasValue)
 			{
 				Debug.Log("[MultiplayerMatchmakingService] Found waiting random opponnent");
-				RequestPlayer(randomWaitingOpponnent.Value);
+				RequestPlayer(randomWaitingOpponent.Value);
 			}
 			else
 			{

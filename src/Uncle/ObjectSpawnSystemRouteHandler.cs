@@ -54,8 +54,8 @@ namespace Uncle
 
 			// The margin is the larger of the two radii and is applied to x and z only.
 			// Bounds.Expand grows the size, so twice the radius widens each side by the radius.
-			float spawnRadius = Mathf.Max(route.Configuration.SpawnRadius, route.Configuration.RemoveRadius);
-			bounds.Expand(new Vector3(spawnRadius * 2, 0, spawnRadius * 2));
+			float margin = Mathf.Max(route.Configuration.SpawnRadius, route.Configuration.RemoveRadius);
+			bounds.Expand(new Vector3(margin * 2, 0, margin * 2));
 
 			return bounds;
 		}

@@ -19,7 +19,7 @@ namespace Uncle
     using Localization = Sticky.Utils.Localization.LocalizedStringItem;
     public class PassTargetDestination : IObjectConfiguration
     {
-        private const float DISTANCE_TRESHOLD = 0.5f;
+        private const float DISTANCE_THRESHOLD = 0.5f;
         private Entity enemy;
         private GameObject marker;
         private Vector3 targetDestination;
@@ -112,7 +112,7 @@ namespace Uncle
               
 				// The check is inclusive at 0.5. Because the marker is destroyed here, CleanUp
 				// tests it for null before destroying it.
-				if (distance <= DISTANCE_TRESHOLD)
+				if (distance <= DISTANCE_THRESHOLD)
 				{
 					reachedDestination = true;
 					UnityEngine.Object.Destroy(marker);
