@@ -107,9 +107,7 @@ namespace Uncle
 		private float GetSqrDistanceToCover(CoverPoint coverPoint)
 		{
 			var vecDif = coverPoint.transform.position - entity.transform.position;
-			var sqrDist = Vector3.SqrMagnitude(vecDif);
-
-			return sqrDist;
+			return Vector3.SqrMagnitude(vecDif);
 		}
 
 		private bool IsViableCoverPoint(CoverPoint coverPoint)

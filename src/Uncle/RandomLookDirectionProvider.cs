@@ -18,9 +18,7 @@ namespace Uncle
 		{
 			get
 			{
-				var result = randomRotation * aroundForward;
-
-				return result;
+				return randomRotation * aroundForward;
 			}
 		}
 
