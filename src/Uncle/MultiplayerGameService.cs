@@ -4,7 +4,6 @@ using Sticky.Utils.Services;
 using System;
 using Sticky.Utils.Localization;
 using UnityEngine;
-using Uncle;
 
 namespace Uncle
 {

@@ -1,7 +1,6 @@
 using System;
 
 using UnityEngine;
-using Sticky.Utils;
 using Sticky.Utils.Services;
 
 namespace Uncle

@@ -1,5 +1,3 @@
-using Sticky.Utils;
-using Sticky.Utils.Multiplayer.Flow;
 using Sticky.Utils.Services;
 
 namespace Uncle

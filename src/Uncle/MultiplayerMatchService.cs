@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using ExitGames.Client.Photon;
-using Photon;
-using Sticky.Utils;
 using Sticky.Utils.SLinq;
 using Sticky.Utils.Services;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using Sticky.Utils.Services;
-using Sticky.Utils.Services.Internal;
 
 namespace Uncle
 {

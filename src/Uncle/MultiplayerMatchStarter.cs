@@ -2,8 +2,6 @@ using System;
 
 using UnityEngine;
 using Sticky.Utils;
-using Sticky.Utils.Services;
-using Sticky.Utils.SLinq;
 
 namespace Uncle
 {

@@ -1,9 +1,6 @@
-using Sticky.Utils;
-using Sticky.Utils.Multiplayer.Flow;
 using Sticky.Utils.Services;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.Events;
 
 namespace Uncle
 {

@@ -1,9 +1,7 @@
 using System;
-using System.Collections;
 
 using UnityEngine;
 using Sticky.Utils;
-using Sticky.Utils.Services;
 
 namespace Uncle
 {

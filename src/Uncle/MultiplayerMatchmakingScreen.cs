@@ -3,7 +3,6 @@ using Sticky.Utils.Multiplayer.Flow;
 using Sticky.Utils.Services;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.Events;
 
 namespace Uncle
 {

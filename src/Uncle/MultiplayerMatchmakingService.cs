@@ -1,9 +1,5 @@
 using System;
-using System.Collections;
-using System.Collections.Generic;
-using Photon;
 using Sticky.Utils;
-using Sticky.Utils.SLinq;
 using Sticky.Utils.Services;
 using UnityEngine;
 

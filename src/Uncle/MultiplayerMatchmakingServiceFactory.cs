@@ -1,6 +1,5 @@
 using Sticky.Utils;
 using Sticky.Utils.Services;
-using Sticky.Utils.Services.Internal;
 
 namespace Uncle
 {

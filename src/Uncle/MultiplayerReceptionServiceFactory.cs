@@ -1,5 +1,4 @@
 using Sticky.Utils.Services;
-using UnityEngine;
 
 namespace Uncle {
 	

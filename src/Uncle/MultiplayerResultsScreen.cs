@@ -2,7 +2,6 @@ using Sticky.Utils;
 using Sticky.Utils.Services;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.Events;
 
 namespace Uncle
 {

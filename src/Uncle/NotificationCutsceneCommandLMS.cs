@@ -1,6 +1,5 @@
 using Sticky.Utils;
 using Sticky.Utils.Services;
-using UnityEngine;
 
 namespace Uncle{
 	public class NotificationCutsceneCommandLMS : NotificationCutsceneCommand {

@@ -6,10 +6,7 @@
  * raises an in-place event and retries boarding a vehicle. CleanUp stops both coroutines,
  * removes the marker and closes the notification.
  */
-using System;
 using System.Collections;
-using System.Collections.Generic;
-using AI;
 using UnityEngine;
 using Sticky.Utils;
 using Bool = Sticky.Utils.Localization.Bool;
