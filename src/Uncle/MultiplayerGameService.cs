@@ -4,7 +4,6 @@ using Sticky.Utils.Services;
 using System;
 using Sticky.Utils.Localization;
 using UnityEngine;
-using Uncle;
 
 namespace Uncle
 {
@@ -80,12 +79,12 @@ namespace Uncle
 
                 var spawnpointEnumerator = spawnPointService.GetSpawnPoints(matchService.PlayerCount).GetEnumerator();
 
-                foreach (var localPlayer in matchService.Players)
+                foreach (var player in matchService.Players)
                 {
                     spawnpointEnumerator.MoveNext();
                     var spawnPoint = spawnpointEnumerator.Current;
 
-                    networkCommunicator.SendSpawnPlayer(localPlayer.PhotonPlayer, spawnPoint.Position, spawnPoint.Forward);
+                    networkCommunicator.SendSpawnPlayer(player.PhotonPlayer, spawnPoint.Position, spawnPoint.Forward);
                 }
             }
 

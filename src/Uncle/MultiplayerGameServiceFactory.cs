@@ -1,5 +1,3 @@
-using Sticky.Utils;
-using Sticky.Utils.Multiplayer.Flow;
 using Sticky.Utils.Services;
 
 namespace Uncle
@@ -11,11 +9,11 @@ namespace Uncle
         {
             var gameService = serviceLocator.Get<GameService>();
             var matchService = serviceLocator.Get<MultiplayerMatchService>();
-            var spawnPoingService = serviceLocator.Get<MultiplayerSpawnPointService>();
+            var spawnPointService = serviceLocator.Get<MultiplayerSpawnPointService>();
 
             var carService = serviceLocator.Get<MultiplayerCarManager>();
 
-            return new MultiplayerGameService(gameService, matchService, spawnPoingService, carService);
+            return new MultiplayerGameService(gameService, matchService, spawnPointService, carService);
         }
     }
 }

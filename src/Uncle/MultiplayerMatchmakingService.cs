@@ -1,9 +1,5 @@
 using System;
-using System.Collections;
-using System.Collections.Generic;
-using Photon;
 using Sticky.Utils;
-using Sticky.Utils.SLinq;
 using Sticky.Utils.Services;
 using UnityEngine;
 
@@ -55,12 +51,12 @@ namespace Uncle
 			Debug.Log("[MultiplayerMatchmakingService] Finding random match..");
 			MatchmakingTarget = null;
 
-			MultiplayerPlayer? randomWaitingOpponnent = FindWaitingRandomPlayer();
+			MultiplayerPlayer? randomWaitingOpponent = FindWaitingRandomPlayer();
 
-			if (randomWaitingOpponnent.HasValue)
+			if (randomWaitingOpponent.HasValue)
 			{
 				Debug.Log("[MultiplayerMatchmakingService] Found waiting random opponnent");
-				RequestPlayer(randomWaitingOpponnent.Value);
+				RequestPlayer(randomWaitingOpponent.Value);
 			}
 			else
 			{

@@ -6,10 +6,7 @@
  * raises an in-place event and retries boarding a vehicle. CleanUp stops both coroutines,
  * removes the marker and closes the notification.
  */
-using System;
 using System.Collections;
-using System.Collections.Generic;
-using AI;
 using UnityEngine;
 using Sticky.Utils;
 using Bool = Sticky.Utils.Localization.Bool;
@@ -19,7 +16,7 @@ namespace Uncle
     using Localization = Sticky.Utils.Localization.LocalizedStringItem;
     public class PassTargetDestination : IObjectConfiguration
     {
-        private const float DISTANCE_TRESHOLD = 0.5f;
+        private const float DISTANCE_THRESHOLD = 0.5f;
         private Entity enemy;
         private GameObject marker;
         private Vector3 targetDestination;
@@ -112,7 +109,7 @@ namespace Uncle
               
 				// The check is inclusive at 0.5. Because the marker is destroyed here, CleanUp
 				// tests it for null before destroying it.
-				if (distance <= DISTANCE_TRESHOLD)
+				if (distance <= DISTANCE_THRESHOLD)
 				{
 					reachedDestination = true;
 					UnityEngine.Object.Destroy(marker);
