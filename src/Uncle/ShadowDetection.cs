@@ -1,4 +1,3 @@
-using Sticky.Utils;
 using UnityEngine;
 
 namespace Uncle {

@@ -1,6 +1,4 @@
 using UnityEngine;
-using AI;
-using Sticky.Utils;
 using Sticky.Utils.Nodes;
 
 namespace Uncle

@@ -1,6 +1,5 @@
 using System.Collections;
 using UnityEngine;
-using AI;
 using Sticky.Utils;
 using Sticky.Utils.Nodes;
 

@@ -1,4 +1,3 @@
-using UnityEngine;
 using Sticky.Utils;
 using Sticky.Utils.Services;
 using UserData;

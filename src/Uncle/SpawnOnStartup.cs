@@ -2,7 +2,6 @@
  * Instantiates one prefab through ContextService when the scene starts, and logs a warning every
  * time it does.
  */
-using Sticky.Utils;
 using UnityEngine;
 
 namespace Uncle

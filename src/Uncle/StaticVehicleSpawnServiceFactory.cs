@@ -2,7 +2,6 @@
  * Builds the spawn service for the service locator from GameService and the minimum spawn distance
  * in StaticVehicleData.
  */
-using Sticky.Utils;
 using Sticky.Utils.Services;
 
 namespace Uncle

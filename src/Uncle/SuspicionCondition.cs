@@ -1,4 +1,3 @@
-using Uncle;
 using UnityEngine;
 using Nodes = Sticky.Utils.Nodes;
 

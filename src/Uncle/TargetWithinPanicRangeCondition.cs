@@ -1,5 +1,3 @@
-using Uncle;
-using UnityEngine;
 using Nodes = Sticky.Utils.Nodes;
 
 namespace Uncle

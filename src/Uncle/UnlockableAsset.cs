@@ -1,7 +1,5 @@
 using UnityEngine;
 using Sticky.Utils;
-using Sticky.Utils.Services;
-using Sticky.Utils.Localization;
 using System;
 
 namespace Uncle

@@ -1,6 +1,4 @@
 using UnityEngine;
-using Sticky.Utils;
-using Sticky.Utils.Services;
 
 namespace Uncle
 {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using Sticky.Utils;
 using Sticky.Utils.Services;
-using Sticky.Utils.Localization;
 
 namespace Uncle
 {

@@ -1,4 +1,3 @@
-using Sticky.Utils;
 using Sticky.Utils.Swizzle;
 using UnityEngine;
 

@@ -1,4 +1,3 @@
-using UnityEngine;
 using Nodes = Sticky.Utils.Nodes;
 
 namespace Uncle
