@@ -71,10 +71,10 @@ namespace Uncle
 			// SetParent keeps the world position and rotation that were given at instantiation.
 			vehicle.transform.SetParent(parent);
 
-			StaticVehicle staticVec = vehicle.GetComponent<StaticVehicle>();
-			if (staticVec != null)
+			StaticVehicle staticVehicle = vehicle.GetComponent<StaticVehicle>();
+			if (staticVehicle != null)
 			{
-				staticVec.SetID(id);
+				staticVehicle.SetID(id);
 			}
 
 			return vehicle;

@@ -13,9 +13,9 @@ namespace Uncle
         {
             string[] split = typeof(UnlockableService).ToString().Split('.');
 			string name = split[split.Length-1];
-			UnlockableService udmgHandler = UnityEngine.Resources.Load(name, typeof(UnlockableService)) as UnlockableService;
+			UnlockableService service = UnityEngine.Resources.Load(name, typeof(UnlockableService)) as UnlockableService;
 			
-			if(udmgHandler == null)
+			if(service == null)
 			{
 				UnlockableService[] foundMgrs = UnityEngine.Resources.FindObjectsOfTypeAll<UnlockableService>();
 				
@@ -24,10 +24,10 @@ namespace Uncle
 					throw new System.Exception("Can't find a '" + typeof(UnlockableService).ToString() + "' in any resource folder");
 				}
 				
-				udmgHandler = foundMgrs[0];
+				service = foundMgrs[0];
 			}
 			
-			return udmgHandler;
+			return service;
         }
     }
 }

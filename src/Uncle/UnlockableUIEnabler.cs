@@ -124,7 +124,7 @@ namespace Uncle
             }
         }
 
-        private void SuccessfulUnlock(UnlockCodeEnteredEvent item)
+        private void SuccessfulUnlock(UnlockCodeEnteredEvent evt)
         {
             if (unlockableAsset.IsUnlocked)
             {

@@ -73,7 +73,7 @@ namespace Uncle {
 
         private SightDetails Raycast(Detectable detectable, LayerMask layerMask) {
             // Find visible points
-            List<Transform> visiblesPoints = new List<Transform>();
+            List<Transform> visiblePoints = new List<Transform>();
             float averageSquareDistance = 0;
             foreach ( Transform point in detectable.DetectablePoints ) {
                 if ( point == null ) {
@@ -114,13 +114,13 @@ namespace Uncle {
                 if ( hitDetectable == null || hitDetectable != detectable ) {
                     continue;
                 }
-                visiblesPoints.Add(point);
+                visiblePoints.Add(point);
                 averageSquareDistance += Vector3.SqrMagnitude(target - start);
             }
 
             // Create sight details
-            averageSquareDistance /= visiblesPoints.Count;
-            SightDetails sightDetails = new SightDetails(detectable, visiblesPoints, Time.time, averageSquareDistance, layerMask);
+            averageSquareDistance /= visiblePoints.Count;
+            SightDetails sightDetails = new SightDetails(detectable, visiblePoints, Time.time, averageSquareDistance, layerMask);
 
             return sightDetails;
         }
