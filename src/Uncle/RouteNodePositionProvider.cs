@@ -3,7 +3,7 @@ using AI;
 
 namespace Uncle
 {
-	public class RouteNodePositionProvider : AI.EntityTargetProvider
+	public class RouteNodePositionProvider : EntityTargetProvider
 	{
 		private RoutePlanner planner;
 

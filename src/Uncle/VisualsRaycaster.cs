@@ -120,9 +120,7 @@ namespace Uncle {
 
             // Create sight details
             averageSquareDistance /= visiblePoints.Count;
-            SightDetails sightDetails = new SightDetails(detectable, visiblePoints, Time.time, averageSquareDistance, layerMask);
-
-            return sightDetails;
+            return new SightDetails(detectable, visiblePoints, Time.time, averageSquareDistance, layerMask);
         }
 
         private SightDetails GetSightDetailsFromCache(Detectable detectable, int layerMask) {
