@@ -1,7 +1,5 @@
 using System.Collections;
-using Uncle;
 using UnityEngine;
-using Nodes = Sticky.Utils.Nodes;
 
 namespace Sticky.Utils
 {

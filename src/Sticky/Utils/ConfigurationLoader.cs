@@ -2,7 +2,6 @@ namespace Sticky.Utils
 {
     using System;
     using System.IO;
-    using System.Collections.Generic;
     using System.Collections;
     using UnityEngine;
     using Sticky.Utils.Services;

@@ -1,6 +1,5 @@
 namespace Sticky.Utils
 {
-    using System;
     using Sticky.Utils.Services;
     using UnityEngine;
 

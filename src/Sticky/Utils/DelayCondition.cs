@@ -1,6 +1,4 @@
-using Uncle;
 using UnityEngine;
-using Nodes = Sticky.Utils.Nodes;
 
 namespace Sticky.Utils
 {

@@ -1,5 +1,3 @@
-using UnityEngine;
-
 namespace Sticky.Utils {
   public static class Fullscreen {
     public static void ToggleFullScreen() {

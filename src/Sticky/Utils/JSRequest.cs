@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Text;
-using Sticky.Utils;
 using UnityEngine;
 
 namespace Sticky.Utils

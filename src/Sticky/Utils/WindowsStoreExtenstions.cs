@@ -1,6 +1,5 @@
 using System;
 using System.Reflection;
-using UnityEngine;
 
 namespace Sticky.Utils {
 	public static class WindowsStoreExtenstions {

@@ -7,7 +7,6 @@
  * one. With fewer than two points the chain is null.
  */
 using UnityEngine;
-using System;
 using System.Collections.Generic;
 
 namespace Sticky.Utils.Curves

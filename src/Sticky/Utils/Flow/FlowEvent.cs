@@ -1,5 +1,3 @@
-using UnityEngine;
-
 namespace Sticky.Utils.Flow
 {
     public abstract class FlowEvent

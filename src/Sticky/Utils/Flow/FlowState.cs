@@ -1,4 +1,3 @@
-using UnityEngine;
 using Sticky.Utils.Nodes;
 
 namespace Sticky.Utils.Flow

@@ -1,7 +1,5 @@
-using System;
 using System.Collections.Generic;
 using Sticky.Utils.Curves;
-using Sticky.Utils;
 
 using LayerMask = UnityEngine.LayerMask;
 using UnityEngine;

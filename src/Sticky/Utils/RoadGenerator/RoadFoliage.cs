@@ -1,7 +1,5 @@
 using UnityEngine;
 
-using Sticky.Utils;
-
 namespace Sticky.Utils.RoadGenerator
 {
 	public class RoadFoliage : MonoBehaviour {

@@ -1,7 +1,4 @@
-using System;
-
 using UnityEngine;
-using Sticky.Utils.Curves;
 
 namespace Sticky.Utils.RoadGenerator {
 	public class StraightSegmentGenerator : SegmentGenerator {
