@@ -39,23 +39,23 @@ namespace Sticky.Utils
         public void StartActing()
         {
             string clipName = Clip != null ? Clip.name : ClipName;
-            var animators = AnimatorsParent.GetComponentsInChildren<Animation>(true);
-            for (int i = 0; i < animators.Length; i++)
+            var animations = AnimatorsParent.GetComponentsInChildren<Animation>(true);
+            for (int i = 0; i < animations.Length; i++)
             {
                 // Animation components play when Clip can be added to them or they already have the clip.
-                if (Clip != null || animators[i].animation[clipName])
+                if (Clip != null || animations[i].animation[clipName])
                 {
-                    PlayAnimation(animators[i]);
+                    PlayAnimation(animations[i]);
                 }
             }
-            var legacyAnimators = AnimatorsParent.GetComponentsInChildren<Animator>(true);
-            for (int i = 0; i < legacyAnimators.Length; i++)
+            var animators = AnimatorsParent.GetComponentsInChildren<Animator>(true);
+            for (int i = 0; i < animators.Length; i++)
             {
                 // Only Animators whose layer-0 current state has the clip's name restart, at
                 // normalized time 0.
-                if (legacyAnimators[i].GetCurrentAnimatorStateInfo(0).IsName(clipName))
+                if (animators[i].GetCurrentAnimatorStateInfo(0).IsName(clipName))
                 {
-                    legacyAnimators[i].Play(clipName, 0, 0);
+                    animators[i].Play(clipName, 0, 0);
                 }
             }
         }

@@ -124,13 +124,13 @@ namespace Sticky.Utils.Curves
         /// </summary>
         public void Center()
         {
-            Vector3 bl = Vector3.zero;
+            Vector3 average = Vector3.zero;
             foreach (var p in points)
             {
-                bl += p.position;
+                average += p.position;
             }
-            bl /= points.Count;
-            Vector3 adjust = -bl;
+            average /= points.Count;
+            Vector3 adjust = -average;
             foreach (var p in points)
             {
                 p.position += adjust;

@@ -118,11 +118,11 @@ namespace Sticky.Utils.Curves
 
         public static Vector3 ClosestPointOnLineSegment(Vector3 v, Vector3 origin, Vector3 destination, out float time)
         {
-            // This length holds the squared distance, so time is the same projection ratio as in
+            // sqrLength holds the squared distance, so time is the same projection ratio as in
             // the instance method, without needing a Line.
-            float length = (origin - destination).sqrMagnitude;
+            float sqrLength = (origin - destination).sqrMagnitude;
 
-            time = -Vector3.Dot(origin - v, destination - origin) / length;
+            time = -Vector3.Dot(origin - v, destination - origin) / sqrLength;
             return origin + (destination - origin) * Mathf.Clamp01(time);
         }
 
