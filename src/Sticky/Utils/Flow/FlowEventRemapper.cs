@@ -70,7 +70,7 @@ namespace Sticky.Utils.Flow
             {
                 foreach (FilterEntry entry in mapping)
                 {
-                    if ((object)(Type)entry.from == (object)source)
+                    if ((Type)entry.from == source)
                         return (Type)entry.to;
                 }
 
