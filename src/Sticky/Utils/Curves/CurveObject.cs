@@ -7,7 +7,6 @@
  * one. With fewer than two points the chain is null.
  */
 using UnityEngine;
-using System;
 using System.Collections.Generic;
 
 namespace Sticky.Utils.Curves
@@ -125,13 +124,13 @@ namespace Sticky.Utils.Curves
         /// </summary>
         public void Center()
         {
-            Vector3 bl = Vector3.zero;
+            Vector3 average = Vector3.zero;
             foreach (var p in points)
             {
-                bl += p.position;
+                average += p.position;
             }
-            bl /= points.Count;
-            Vector3 adjust = -bl;
+            average /= points.Count;
+            Vector3 adjust = -average;
             foreach (var p in points)
             {
                 p.position += adjust;
