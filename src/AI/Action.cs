@@ -1,5 +1,3 @@
-using UnityEngine;
-
 namespace AI {
     public abstract class Action : ActionBase {
 

@@ -1,7 +1,6 @@
 // Stand-in for the Unity engine: GameObject (components, active state, tags, find, messages).
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 
 namespace UnityEngine
 {
