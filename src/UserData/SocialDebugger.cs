@@ -3,7 +3,6 @@
  * Facebook SDK's access token. The buttons call the wrapper's Initialize, Login and Logout, and
  * each result is logged, and the current user's picture is drawn at a fixed spot.
  */
-using Sticky.Utils;
 using Sticky.Utils.Services;
 using UnityEngine;
 
@@ -37,8 +36,7 @@ namespace UserData
         /// </summary>
         private void Awake()
         {
-            // Fetched once rather than on every GUI pass, so the service must already be
-            // registered when this object wakes.
+            // Fetched once rather than on every GUI pass.
             socialWrapper = ServiceLocator.Instance.Get<SocialWrapper>();
         }
 
@@ -90,7 +88,7 @@ namespace UserData
             if(socialWrapper.CurrentUser != null)
             {
                 // The absolute rectangle is placed apart from the GUILayout flow above it.
-                GUI.Label(new Rect(300f, 300f, 300f, 300f), (Texture)socialWrapper.CurrentUser.picture);
+                GUI.Label(new Rect(300f, 300f, 300f, 300f), socialWrapper.CurrentUser.picture);
             }
         }
 
