@@ -202,7 +202,7 @@ namespace UnityEngine
 			bool received = false;
 			foreach (Component c in found)
 			{
-				received |= EngineHost.CallMessage((MonoBehaviour)c, methodName, value);
+				received |= EngineHost.CallMessage(c, methodName, value);
 			}
 			if (!received && options == SendMessageOptions.RequireReceiver)
 			{

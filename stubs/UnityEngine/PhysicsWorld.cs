@@ -292,8 +292,8 @@ namespace UnityEngine
 
 		private static void Notify(Collider a, Collider b, Contact contact, string message)
 		{
-			Send(a, b, contact.Trigger ? (object)b : MakeCollision(a, b, contact.Point, contact.Normal), message);
-			Send(b, a, contact.Trigger ? (object)a : MakeCollision(b, a, contact.Point, -contact.Normal), message);
+			Send(a, contact.Trigger ? (object)b : MakeCollision(a, b, contact.Point, contact.Normal), message);
+			Send(b, contact.Trigger ? (object)a : MakeCollision(b, a, contact.Point, -contact.Normal), message);
 		}
 
 		private static Collision MakeCollision(Collider self, Collider other, Vector3 point, Vector3 normal)
@@ -308,7 +308,7 @@ namespace UnityEngine
 			};
 		}
 
-		private static void Send(Collider self, Collider other, object argument, string message)
+		private static void Send(Collider self, object argument, string message)
 		{
 			if (self.EngineDestroyed || !self.gameObject.activeInHierarchy)
 			{
