@@ -1,7 +1,6 @@
 // Stand-in for the Unity engine: GameObject (components, active state, tags, find, messages).
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -203,7 +202,7 @@ namespace UnityEngine
 			bool received = false;
 			foreach (Component c in found)
 			{
-				received |= EngineHost.CallMessage((MonoBehaviour)c, methodName, value);
+				received |= EngineHost.CallMessage(c, methodName, value);
 			}
 			if (!received && options == SendMessageOptions.RequireReceiver)
 			{
