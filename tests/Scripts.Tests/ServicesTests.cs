@@ -6,7 +6,6 @@ using System.Reflection;
 using System.Text;
 using Sticky.Utils;
 using Uncle;
-using UnityEngine;
 using Xunit;
 
 namespace Scripts.Tests

@@ -109,7 +109,7 @@ namespace Scripts.Tests
             var holder = new GameObject("Holder");
             holder.SetActive(false);
             var hider = holder.AddComponent<DisableGameObjectIfSocialDisabled>();
-            typeof(DisableGameObjectIfSocialDisabled).GetField("gameObjectsToDeactivate", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(hider, new[] { target });
+            typeof(DisableGameObjectIfSocialDisabled).GetField("gameObjectsToDeactivate", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(hider, new[] { target });
             holder.SetActive(true);
 
             target.SetActive(false);

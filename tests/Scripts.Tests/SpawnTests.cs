@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using Sticky.Utils;
 using Uncle;
 using UnityEngine;
