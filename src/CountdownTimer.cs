@@ -56,6 +56,6 @@ public class CountdownTimer : MonoBehaviour, ICommunicant, IInteractive {
             yield return null;
 
         var paramPlug = Reflect.Instantiate(eventOnCountDownComplete.ToString(), new object[0]);
-        communicationChannel.Invoke((System.Type)this.eventOnCountDownComplete, paramPlug);
+        communicationChannel.Invoke(this.eventOnCountDownComplete, paramPlug);
     }
 }

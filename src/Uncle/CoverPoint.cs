@@ -59,7 +59,7 @@ namespace Uncle {
         private bool GivesCoverFromHostile( Entity hostileEntity ) {
 
             Vector3 hostilePosition = hostileEntity.transform.position;
-            Vector3 forwardVector = trans.forward; //  Get forward vector of player
+            Vector3 forwardVector = trans.forward; //  Get forward vector of the cover point
             Vector3 heading = hostilePosition - trans.position; // Get heading to player
             heading = heading.FlattenY();
 

@@ -12,7 +12,7 @@ namespace Uncle
 {
     public class MarkAsDeliverable : IObjectConfiguration
     {
-        private const float DISTANCE_TRESHOLD = 1.0f;
+        private const float DISTANCE_THRESHOLD = 1.0f;
         private GameObject deliverable;
         private GameObject marker;
         private Vector3 targetDestination;
@@ -55,7 +55,7 @@ namespace Uncle
                 }
 
                 float distance = Vector3.Distance(player.transform.position, deliverable.transform.position);
-                if (distance <= DISTANCE_TRESHOLD)
+                if (distance <= DISTANCE_THRESHOLD)
                 {
                     GlobalEvents.Invoke(new ObjectCollectedEvent(deliverable)); 
                     deliverable.SetActive(false);
@@ -84,7 +84,7 @@ namespace Uncle
                 }
 
                 float distance = Vector3.Distance(player.transform.position, targetDestination);
-                if (distance <= DISTANCE_TRESHOLD)
+                if (distance <= DISTANCE_THRESHOLD)
                 {
                     marker.SetActive(false);
                 }

@@ -45,11 +45,11 @@ namespace Uncle {
             var upgradeInterface = ServiceLocator.Instance.Get<PlayerDataService>().SelectedCharacterData.UpgradeInterface;
             var percentLevel = (float)upgradeInterface.StealthLevel / upgradeInterface.GetMaxLevel(upgradeInterface.GetSpecialSkill());
 
-            var resultingLight = Mathf.Lerp(stealthMin, stealthMax, percentLevel);
+            var resultingStealth = Mathf.Lerp(stealthMin, stealthMax, percentLevel);
 
-            output = resultingLight;
+            output = resultingStealth;
 
-            return resultingLight;
+            return resultingStealth;
         }
     }
 }

@@ -64,7 +64,7 @@ namespace Uncle {
         }
 
         protected void OnEnable() {
-            GlobalEvents.Subscribe<AIAggressiveEvent>(OnAIAgressiveEvent);
+            GlobalEvents.Subscribe<AIAggressiveEvent>(OnAIAggressiveEvent);
             GlobalEvents.Subscribe<AIStartUseWeapon>(OnAIStartUseWeapon);
             GlobalEvents.Subscribe<EntityDiedEvent>(OnEntityDiedEvent);
             GlobalEvents.Subscribe<LastManStandingSpawnedEvent>(OnLastManStandingSpawnedEvent);
@@ -239,7 +239,7 @@ namespace Uncle {
                 return true;
             }
             else {
-                Debug.LogWarning("[SuspicionController] OnAIAgressiveEvent.Target has no Detectable. Should not happen.");
+                Debug.LogWarning("[SuspicionController] OnAIAggressiveEvent.Target has no Detectable. Should not happen.");
             }
             return false;
         }
@@ -274,7 +274,7 @@ namespace Uncle {
         #endregion
 
         #region Events
-        private void OnAIAgressiveEvent(AIAggressiveEvent e) {
+        private void OnAIAggressiveEvent(AIAggressiveEvent e) {
             this.TryInformOfTarget(e.Aggressor, e.Target);
         }
 
@@ -325,7 +325,7 @@ namespace Uncle {
         }
 
         private void Unsubscribe() {
-            GlobalEvents.Unsubscribe<AIAggressiveEvent>(OnAIAgressiveEvent);
+            GlobalEvents.Unsubscribe<AIAggressiveEvent>(OnAIAggressiveEvent);
             GlobalEvents.Unsubscribe<AIStartUseWeapon>(OnAIStartUseWeapon);
             GlobalEvents.Unsubscribe<EntityDiedEvent>(OnEntityDiedEvent);
             GlobalEvents.Unsubscribe<LastManStandingSpawnedEvent>(OnLastManStandingSpawnedEvent);
